@@ -1,0 +1,321 @@
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine.Networking;
+using System.Text;
+using HardwareInterface.YJ;
+
+/// <summary>
+/// Two TCP channels. Commands go out one at a time over a fresh connection to the camera. Reports
+/// come in on a local listener that the camera connects to.
+/// </summary>
+public class YJServiceManager : ServiceManagerBase
+{
+    #region 全局变量
+    private static HardwareInterface.YJ.YJService mYJService;
+    private static string serverIP = "192.168.0.1";
+    private static int serverPort = 8889;
+    private static int clientPort = 12345;
+
+    private static int bufferSize = 1024;
+    private static byte[] buffer = new byte[bufferSize];
+    private static StringBuilder sb = new StringBuilder();
+    private static string listServer = null;
+
+    public static YJServiceManager Instance;
+    private static Socket clientSocket;
+    private static IPEndPoint ipEndPoint;
+    private static Socket serverSocket;
+
+    private static bool isServerDateIn = false;
+
+    public static Action<byte[]> onReciveData;
+
+    /// <summary>
+    /// Per-connection receive state for the report listener. Each accepted client gets its own
+    /// buffer and text accumulator.
+    /// </summary>
+    public class StateObject
+    {
+        public Socket workSocket;
+        public const int BufferSize = 1024;
+        public byte[] buffer = new byte[BufferSize];
+        public StringBuilder sb = new StringBuilder();
+    }
+
+    //is等待响应进入过程中
+    private static Queue<byte[]> SendCmdQueue = new Queue<byte[]>();
+    /// <summary>
+    /// True while a command connection is in flight. Update sends nothing else until a response, a
+    /// timeout or a reset clears it.
+    /// </summary>
+    private static bool SendingCmd = false;
+    #endregion
+    public override void InitService()
+    {
+        Instance = this;
+        mYJService = GameObject.FindObjectOfType<HardwareInterface.YJ.YJService>();
+        ipEndPoint = new IPEndPoint(IPAddress.Parse(serverIP), serverPort);
+        // Binding and listening happen on a worker thread. All later callbacks run on thread-pool
+        // threads, so results go back to the main thread through Loom.
+        System.Threading.Thread th = new System.Threading.Thread(() =>
+        {
+            serverSocket = new Socket(AddressFamily.InterNetwork,
+                                         SocketType.Stream, ProtocolType.Tcp);
+            serverSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+            serverSocket.Bind(new IPEndPoint(IPAddress.Any, clientPort));
+
+            serverSocket.Listen(5);
+
+            serverSocket.BeginAccept(new AsyncCallback(OnConnectRequest), serverSocket);
+            Debug.Log("YJServiceManager InitService OK");
+        }); th.Start();
+    }
+
+    private void OnConnectRequest(IAsyncResult ar)
+    {
+        var server = (Socket)ar.AsyncState;
+        var client = server.EndAccept(ar);
+        var state = new StateObject();
+        state.workSocket = client;
+        client.BeginReceive(state.buffer, 0, StateObject.BufferSize, 0, new AsyncCallback(ReadCallBack), state);
+        // Accept is re-armed after each client, so the camera can reconnect for every report.
+        server.BeginAccept(new AsyncCallback(OnConnectRequest), server);
+    }
+
+    public void ReadCallBack(IAsyncResult IA)
+    {
+        var state = (StateObject)IA.AsyncState;
+        var socket = state.workSocket;
+
+        int bytesRead = 0;
+        try
+        {
+            bytesRead = socket.EndReceive(IA);
+        }
+        catch (Exception ex)
+        {
+            Debug.LogError(ex.Message.ToString());
+        }
+
+        if (bytesRead > 0)
+        {
+            state.sb.Append(Encoding.ASCII.GetString(state.buffer, 0, bytesRead));
+            // A read shorter than the buffer is taken as the end of the report. A report that is
+            // an exact multiple of 1024 bytes waits for a further read. The reply text is sent
+            // back as an acknowledgement before the report is dispatched.
+            if (bytesRead < StateObject.BufferSize)
+            {
+                socket.BeginSend(Encoding.ASCII.GetBytes("kendie"), 0, "kendie".Length, 0, ar =>
+               {
+                   socket.EndSend(ar);
+               }, null);
+                //该server收到的信息
+                NotifyReceiveReprot(Encoding.ASCII.GetBytes(state.sb.ToString()));
+                isServerDateIn = true;
+            }else
+                socket.BeginReceive(state.buffer, 0, StateObject.BufferSize, 0, new AsyncCallback(ReadCallBack), state);
+        }
+    }
+    #region 发送指令部分
+    private static void StartSend(byte[] bytes)
+    {
+        //开始发送,接受,处理
+        if (bytes != null)
+        {
+            // Clears the shared response accumulator before each command, so each response holds
+            // only the bytes of its own connection.
+            sb.Length = 0; //清除之前接受到的内容
+            clientSocket.BeginSend(bytes, 0, bytes.Length, SocketFlags.None, ar =>
+            {
+                clientSocket.EndSend(ar);
+            }, null);
+        }
+        StartReceive();
+    }
+
+    private static void StartReceive()
+    {
+        clientSocket.BeginReceive(buffer, 0, bufferSize, SocketFlags.None, Received, null);
+    }
+
+    /// <summary>
+    /// The response is complete only when the camera closes the connection, because a zero-byte
+    /// read ends it. Until then every chunk is appended and another read is started.
+    /// </summary>
+    private static void Received(IAsyncResult ar)
+    {
+        int bytesReceived = clientSocket.EndReceive(ar);
+        if (bytesReceived > 0)
+        {
+            sb.Append(Encoding.ASCII.GetString(buffer, 0, bytesReceived));
+            StartReceive();
+        }
+        else
+        {
+            SendingCmd = false;
+            if (clientSocket.Connected)
+            {
+                clientSocket.Disconnect(true);
+                clientSocket.Close();
+            }
+            NotifyReceiveResponse(Encoding.ASCII.GetBytes(sb.ToString()));
+        }
+    }
+
+    public static void Reset()
+    {
+        SendingCmd = false;
+        if (clientSocket != null && clientSocket.Connected)
+        {
+            clientSocket.Disconnect(true);
+            clientSocket.Close();
+        }
+
+        SendCmdQueue.Clear();
+    }
+
+    public static void Send(byte[] bytes)
+    {
+        SendCmdQueue.Enqueue(bytes);
+    }
+
+    public static void OnTimeout(params object[] arr)
+    {
+        SendingCmd = false;
+        if (clientSocket.Connected)
+        {
+            Debug.Log("------------------------------------------------OnTimeout disconnect");
+            clientSocket.Disconnect(true);
+            clientSocket.Close();
+        }
+    }
+
+    public static void SocketSend(byte[] bytes)
+    {
+        SendingCmd = true;
+        // One-second timeout. Update cancels this timer before the next send, and OnTimeout just
+        // frees the queue slot by closing the socket.
+        MonoSingleton<TimerManager>.Instance.AddTimer<YJServiceManager>(1, OnTimeout);
+        clientSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+        clientSocket.BeginConnect(ipEndPoint, ar =>
+        {
+            clientSocket.EndConnect(ar);
+            StartSend(bytes);
+        }, null);
+    }
+    #endregion
+    public override void DeInitService()
+    {
+        if (clientSocket != null)
+        {
+            if (clientSocket.Connected)
+                clientSocket.Disconnect(true);
+            clientSocket.Close();
+        }
+    }
+    #region 接受命令部分
+    private static void NotifyReceiveReprot(byte[] datas)
+    {
+        Loom.QueueOnMainThread(() => {
+            Debug.LogWarning("Server Socket Recive: " + Encoding.UTF8.GetString(datas).Trim('\0'));
+            if (mYJService == null)
+                mYJService = FindObjectOfType<HardwareInterface.YJ.YJService>();
+            mYJService.OnReciveReportData(datas);
+        });
+    }
+
+    private static void NotifyReceiveResponse(byte[] datas)
+    {
+        Loom.QueueOnMainThread(() => {
+            Debug.LogWarning("Client Socket Recive: " + Encoding.UTF8.GetString(datas).Trim('\0'));
+            if (mYJService == null)
+                mYJService = FindObjectOfType<HardwareInterface.YJ.YJService>();
+            mYJService.OnReciveResponseData(datas);
+        });
+    }
+    #endregion
+    private void Start()
+    {
+        InitService();
+    }
+    /// <summary>
+    /// Dequeues at most one command per frame, and only when no command is in flight.
+    /// </summary>
+    public void Update()
+    {
+        //发送指令
+        if (!SendingCmd)
+        {
+            if (SendCmdQueue.Count > 0)
+            {
+                MonoSingleton<TimerManager>.Instance.CancelTimer<YJServiceManager>();
+                var trueData = SendCmdQueue.Dequeue();
+                SocketSend(trueData);
+            }
+        }
+    }
+    #region quit
+    public void OnApplicationQuit()
+    {
+        DeInitService();
+        if (serverSocket != null)
+            serverSocket.Close();
+    }
+    #endregion
+    #region GET UV
+    public void GetUVAndSave()
+    {
+        StartCoroutine(GetUVParams(getURL));
+    }
+    string getURL = "http://192.168.0.1/mmc/ut_calibration.data";
+    IEnumerator GetUVParams(string url, bool isSaveTolocal = true)
+    {
+        using (UnityWebRequest www = UnityWebRequest.Get(url))
+        {
+            yield return www.Send();
+            
+
+            if (!string.IsNullOrEmpty(www.error))
+            {
+                Debug.LogError("下载失败:\r\n" + www.error);
+            }
+            else
+            {
+                string massge = www.downloadHandler.text;
+                Debug.Log("下载成功\r\n" + massge);
+                if (UnityEngine.Application.isEditor)
+                {
+                    System.IO.File.WriteAllText("E:/a.txt", massge);
+                }
+
+                // Leading and trailing CRLF pairs are removed before the calibration text is
+                // validated. Lone CR or LF characters are left in place.
+                while (massge.StartsWith("\r\n"))
+                {
+                    massge = massge.Remove(0, 2);
+                    Debug.LogWarning("Strip Head CR");
+                }
+                while (massge.EndsWith("\r\n"))
+                {
+                    massge = massge.Remove(massge.Length - 2, 2);
+                    Debug.LogWarning("Strip End CR");
+                }
+                // The text is accepted as calibration data only if it contains the expected
+                // marker. Otherwise the UVs are left unchanged.
+                if (massge.Contains("PIPIPIPI"))
+                {
+                    MonoSingleton<PanoBoardRenderMaterialManager>.Instance.ReSetUV(massge);
+                }
+                else
+                {
+                    Debug.LogError("参数错误");
+                }
+            }
+        }
+    }
+    #endregion
+}
