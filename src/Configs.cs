@@ -1,0 +1,46 @@
+// Compiling, empty-bodied signatures of the missing surface that src/ uses: shapes only, no behaviour.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Events;
+using CoreFramework;
+using HardwareInterface;
+
+
+public class LocalizationConfig : Singleton<LocalizationConfig>
+{
+    public string GetStringByName(string key) => default;
+}
+
+public class AppInfoConfig : Singleton<AppInfoConfig>
+{
+    public string GetValueByKey(string key) => default;
+}
+
+public class SettingPageConfig
+{
+    public class SettingItem
+    {
+        public string _Title;
+        public ENUM_COMMAND_DEF _EnumCmdReq;
+        public OpionTable _OptionTable;
+    }
+    public class OpionTable
+    {
+        public class OptionItem
+        {
+            public string _Name;
+        }
+        public List<OptionItem> _Items;
+    }
+    public SettingPageConfig GetSubTableSettingPageConfig(string tableTitleName) => default;
+    public List<SettingItem> GetItems() => default;
+}
+
+public class LocalizedText : Text
+{
+    public void SetLocalizationName(string key) { }
+}
+
