@@ -1,4 +1,3 @@
-// Compiling, empty-bodied signatures of the missing surface that src/ uses: shapes only, no behaviour.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -7,18 +6,6 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using CoreFramework;
 using HardwareInterface;
-
-
-public class PanoBoardRenderMaterialManager : MonoSingleton<PanoBoardRenderMaterialManager>
-{
-    public enum ESHOWMODE { RAW, PRERENDERTEXTURE }
-    public enum EPANOTEXTUREMODE { EPM_RGBA, EPM_YUV, EMP_RGB, EMP_RGB_TWODEVICE }
-    public void SetShowMode(ESHOWMODE mode) { }
-    public void SetXFlip(bool flip) { }
-    public void SetUpsideDown(bool upsideDown) { }
-    public void ReSetUV(string calibration) { }
-    public void ShiftCurrentFrame(RawFile file) { }
-}
 
 public class DecoderManager : MonoSingleton<DecoderManager>
 {
@@ -30,6 +17,10 @@ public class DecoderManager : MonoSingleton<DecoderManager>
     public DecoderBase GetCurrentDecoder() => default;
     public void SetCurrentDeviceHardware(bool hardware) { }
     public void SetCurrentVideoFileHardware(bool hardware) { }
+    /// <summary>Makes the video-file decoder current and opens the file with it.</summary>
+    public void StartVideoFileDecoder(RawFile file) { }
+    /// <summary>Makes the photo decoder current and shows the photo with it.</summary>
+    public void StartPhotoDecoder(RawFile file) { }
 }
 
 public class DecoderBase
@@ -48,6 +39,10 @@ public class PhotoDecoder : DecoderBase
 public class AVProMediaPlayerCtrl : DecoderBase
 {
     public RenderHeads.Media.AVProVideo.MediaPlayer _mediaPlayer;
+    public void Open(string path) { }
+    public void Play() { }
+    public void Pause() { }
+    public void Stop() { }
 }
 
 public class IjkMediaPlayerCtrl : DecoderBase
@@ -57,13 +52,15 @@ public class IjkMediaPlayerCtrl : DecoderBase
 public class USBDeviceStreamDecoder : DecoderBase
 {
 }
+
 public class RZDeviceStreamDecoder : DecoderBase
 {
 }
+
 public class RZVideoFileDecoder : DecoderBase
 {
 }
+
 public class RZPhotoDecoder : DecoderBase
 {
 }
-

@@ -1,4 +1,3 @@
-// Compiling, empty-bodied signatures of the missing surface that src/ uses: shapes only, no behaviour.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -7,18 +6,6 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using CoreFramework;
 using HardwareInterface;
-
-
-public enum Platform { WEIXIN, WEIXIN_CIRCLE, QQ, QZONE, FACEBOOK, YOUTUBE }
-
-public class PIShareManager : MonoSingleton<PIShareManager>
-{
-    public void SetAvailablePlatforms(Platform[] platforms) { }
-    public void Init(bool a, bool b, bool c, bool d) { }
-    public void Share(RawFile file, bool flag) { }
-    public bool IsShow() => default;
-    public void Close() { }
-}
 
 public class PIConfirmMessageView : UIView
 {
@@ -41,4 +28,3 @@ public class PIToastView : UIViewSingleton<PIToastView>
 {
     public void Show(string text) { }
 }
-

@@ -1,85 +1,111 @@
-// Compiling, empty-bodied signatures of the missing surface that src/ uses: shapes only, no behaviour.
 using System;
-using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
-using UnityEngine.Events;
-using CoreFramework;
-using HardwareInterface;
 
-
+/// <summary>A component with one instance in the scene; created on first use when the scene has none.</summary>
 public class MonoSingleton<T> : MonoBehaviour where T : MonoBehaviour
 {
-    public static T Instance => default;
-    protected virtual void OnDestroy() { }
+    static T _instance;
+
+    public static T Instance
+    {
+        get
+        {
+            if (!_instance)
+                _instance = Engine.AllObjects().Select(g => g.GetComponent<T>()).FirstOrDefault(c => c)
+                            ?? new GameObject(typeof(T).Name).AddComponent<T>();
+            return _instance;
+        }
+    }
+
+    protected virtual void OnDestroy()
+    {
+        if (_instance == this) _instance = null;
+    }
 }
 
+/// <summary>A plain object with one instance, made on first use.</summary>
 public class Singleton<T> where T : new()
 {
-    public static T Instance => default;
+    static T _instance;
+    public static T Instance { get { return _instance == null ? (_instance = new T()) : _instance; } }
 }
 
 public class HashMap<TKey, TValue> : Dictionary<TKey, TValue> { }
 
+/// <summary>The app's trace log.</summary>
 public static class ATrace
 {
-    public static void Log(string msg) { }
+    public static void Log(string msg) { Debug.Log(msg); }
 }
 
+/// <summary>Runs actions queued from other threads on the frame loop.</summary>
 public class Loom : MonoBehaviour
 {
-    public static void QueueOnMainThread(Action action) { }
+    static readonly Queue<Action> queue = new Queue<Action>();
+
+    public static void QueueOnMainThread(Action action)
+    {
+        lock (queue) queue.Enqueue(action);
+    }
+
+    void Update()
+    {
+        while (true)
+        {
+            Action a;
+            lock (queue)
+            {
+                if (queue.Count == 0) return;
+                a = queue.Dequeue();
+            }
+            try { a(); }
+            catch (Exception e) { Debug.LogException(e); }
+        }
+    }
 }
 
+/// <summary>One-shot timers keyed by a type, and the host of app coroutines.</summary>
 public class TimerManager : MonoSingleton<TimerManager>
 {
     public delegate void TimerCallback(params object[] args);
-    public void AddTimer<TKey>(float seconds, TimerCallback callback) { }
-    public void CancelTimer<TKey>() { }
+
+    class Timer { public Type key; public float left; public TimerCallback callback; }
+    readonly List<Timer> timers = new List<Timer>();
+
+    public void AddTimer<TKey>(float seconds, TimerCallback callback)
+    {
+        timers.Add(new Timer { key = typeof(TKey), left = seconds, callback = callback });
+    }
+
+    public void CancelTimer<TKey>()
+    {
+        timers.RemoveAll(t => t.key == typeof(TKey));
+    }
+
+    void Update()
+    {
+        foreach (Timer t in timers.ToArray())
+        {
+            t.left -= Time.deltaTime;
+            if (t.left > 0 || !timers.Remove(t)) continue;
+            try { t.callback(); }
+            catch (Exception e) { Debug.LogException(e); }
+        }
+    }
 }
 
+/// <summary>A stopwatch advanced by frame time, counting the whole periods that have passed.</summary>
 public class CrudeElapsedTimer
 {
-    public CrudeElapsedTimer(float timeout) { }
-    public void Advance(float deltaTime) { }
-    public float ElapsedTime => default;
-    public int TimeOutCount => default;
-    public void Reset() { }
-}
+    readonly float period;
 
-public class AppMain : MonoSingleton<AppMain>
-{
-    public void ClearOnBackStack() { }
-    public void PushOnBack(Action onBack) { }
-    public void PopOnBack() { }
-}
+    public CrudeElapsedTimer(float timeout) { period = timeout; }
 
-public class ServiceManagerBase : MonoBehaviour
-{
-    public virtual void InitService() { }
-    public virtual void DeInitService() { }
-}
+    public float ElapsedTime { get; private set; }
+    public int TimeOutCount { get { return period > 0 ? (int)(ElapsedTime / period) : 0; } }
 
-public static class UNJni
-{
-    public static int UnityCheckoutKey(string ip, int port, int arg) => default;
+    public void Advance(float deltaTime) { ElapsedTime += deltaTime; }
+    public void Reset() { ElapsedTime = 0; }
 }
-
-public static class GetStandardInfo
-{
-    public static string ParseYJPhoto(string filePathName) => default;
-    public static string ParseYJVideo(string filePathName) => default;
-}
-
-public static class PiMessage
-{
-    public static IntPtr OpenSelectDirectoryDialog(byte[] filter) => default;
-}
-
-public class USBCaptureHelper : MonoSingleton<USBCaptureHelper>
-{
-    public bool isUpdateFileView;
-    public void StopRecord() { }
-}
-

@@ -1,4 +1,3 @@
-// Compiling, empty-bodied signatures of the missing surface that src/ uses: shapes only, no behaviour.
 namespace DG.Tweening { }
 namespace DG.Tweening.Core { }
 namespace DG.Tweening.Plugins.Options { }

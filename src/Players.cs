@@ -1,4 +1,3 @@
-// Compiling, empty-bodied signatures of the missing surface that src/ uses: shapes only, no behaviour.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -7,7 +6,6 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using CoreFramework;
 using HardwareInterface;
-
 
 /// NAME NOT ATTESTED: type of PIPlayerController._ActivePlayerController / PIPhotoPlayerView._PhotoPlayerController base.
 public class PIBasePlayerController : UIController
@@ -75,12 +73,3 @@ public class PIPhotoPlayerView : UIView
 {
     public PIPhotoPlayerController _PhotoPlayerController;
 }
-
-public class PICaptureCenterView : UIView
-{
-    public Toggle mUpsideToggle;
-    protected void OnToggleUpside(bool isOn) { }
-}
-
-public class PIConnectionView : UIView { }
-

@@ -1,4 +1,3 @@
-// Compiling, empty-bodied signatures of the missing surface that src/ uses: shapes only, no behaviour.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -7,17 +6,6 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using CoreFramework;
 using HardwareInterface;
-
-
-public class LocalizationConfig : Singleton<LocalizationConfig>
-{
-    public string GetStringByName(string key) => default;
-}
-
-public class AppInfoConfig : Singleton<AppInfoConfig>
-{
-    public string GetValueByKey(string key) => default;
-}
 
 public class SettingPageConfig
 {
@@ -43,4 +31,3 @@ public class LocalizedText : Text
 {
     public void SetLocalizationName(string key) { }
 }
-

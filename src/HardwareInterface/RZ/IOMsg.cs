@@ -1,0 +1,36 @@
+namespace HardwareInterface.RZ
+{
+    public enum IOTYPE
+    {
+        NONE,
+        REQ_GET_CONFIG, RSP_GET_CONFIG,
+        REQ_CONNECT_KEEPALIVE, RSP_CONNECT_KEEPALIVE,
+        REQ_SET_PHOTO_MODE, RSP_SET_PHOTO_MODE,
+        REQ_TAKE_PHOTO, RSP_TAKE_PHOTO,
+        REQ_SET_VIDEO_MODE, RSP_SET_VIDEO_MODE,
+        REQ_RECORD_START, RSP_RECORD_START,
+        REQ_RECORD_STOP, RSP_RECORD_STOP,
+        REQ_RTSP_START, RSP_RTSP_START,
+        REQ_RTSP_STOP, RSP_RTSP_STOP,
+        REQ_RECORD_TIME, RSP_RECORD_TIME,
+        REQ_CHECK_TF_CARD, RSP_CHECK_TF_CARD,
+        REQ_GET_FILE_LIST, RSP_GET_FILE_LIST,
+        REQ_DELETE_FILE, RSP_DELETE_FILE,
+        REQ_GET_THUMBNAIL, RSP_GET_THUMBNAIL,
+        REQ_SET_PHOTO_QUALITY, RSP_SET_PHOTO_QUALITY,
+        REQ_SET_RECORDER_QUALITY, RSP_SET_RECORDER_QUALITY,
+        REQ_FIRMWARE_VERSION, RSP_FIRMWARE_VERSION,
+        REQ_FIRMWARE_UPDATE, RSP_FIRMWARE_UPDATE,
+        REQ_FORMAT_TF_CARD, RSP_FORMAT_TF_CARD,
+        REQ_FACTORY_RESET, RSP_FACTORY_RESET,
+        MAX,
+    }
+
+    public class IOMsg
+    {
+        public IOMsg() { }
+        public IOTYPE IOType;
+        public static IOMsg CreateRspMsg(byte[] data) => default;
+        public static IOMsg CreateRspMsg(IOTYPE type, byte[] data) => default;
+    }
+}

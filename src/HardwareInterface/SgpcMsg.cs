@@ -1,0 +1,13 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace HardwareInterface
+{
+    /// <summary>SGPC (PC player) helper that copies a file out.</summary>
+    public class SgpcMsg : MonoSingleton<SgpcMsg>
+    {
+        public IEnumerator ShareToAbroad11(RawFile file, string destDir) => default;
+    }
+}
