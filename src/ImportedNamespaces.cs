@@ -11,5 +11,4 @@ namespace PIShare { }
 namespace DecodeMethod { }
 namespace DecoderMsg { }
 namespace U3dPlugin.AndroidPluginInterface { }
-namespace CustomExtension { }
 namespace UnityEngine.NovelQuickTask { }

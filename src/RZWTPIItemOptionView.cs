@@ -24,8 +24,8 @@ public class RZWTPIItemOptionView : CoreFramework.UIView
 	public Button mCloseBtn;
 
 	public List<WTQualityItem> QualityPrefabeArr;
-	public List<WTEVItem> EVPrefabArr;
-	public List<WTAudioItem> AudioPrefabArr;
+	public List<RZWTEVItem> EVPrefabArr;
+	public List<RZWTAudioItem> AudioPrefabArr;
 
 	private ENUM_COMMAND_DEF EnumType;
 
@@ -135,7 +135,7 @@ public class RZWTPIItemOptionView : CoreFramework.UIView
 			{
 				GameObject itemRoot = GameObject.Instantiate(WTEVItemPrefab);
 				itemRoot.transform.SetParent(mItemRoot, false);
-				WTEVItem itemView = itemRoot.GetComponent<WTEVItem>();
+				RZWTEVItem itemView = itemRoot.GetComponent<RZWTEVItem>();
 				itemView.mParentDeviceInfoItemBaseView = parentbaseview;
 				itemView.mValue = i;
 				itemView.mCmd = item._EnumCmdReq;
@@ -157,7 +157,7 @@ public class RZWTPIItemOptionView : CoreFramework.UIView
 			{
 				GameObject itemRoot = GameObject.Instantiate(WTAudioItemPrefab);
 				itemRoot.transform.SetParent(mItemRoot, false);
-				WTAudioItem itemView = itemRoot.GetComponent<WTAudioItem>();
+				RZWTAudioItem itemView = itemRoot.GetComponent<RZWTAudioItem>();
 				itemView.mParentDeviceInfoItemBaseView = parentbaseview;
 				itemView.mValue = i;
 				itemView.mCmd = item._EnumCmdReq;

@@ -10,7 +10,23 @@ using HardwareInterface;
 public class PICaptureCenterView : UIView
 {
     public Toggle mUpsideToggle;
-    protected void OnToggleUpside(bool isOn) { }
+
+    protected override void OnEnable()
+    {
+        base.OnEnable();
+        mUpsideToggle.onValueChanged.AddListener(OnToggleUpside);
+    }
+    protected override void OnDisable()
+    {
+        base.OnDisable();
+        mUpsideToggle.onValueChanged.RemoveListener(OnToggleUpside);
+    }
+
+    protected void OnToggleUpside(bool isOn)
+    {
+        MonoSingleton<HardwareInterfaceManager>.Instance.GetUIStateCacheService().SetCamDirDown(isOn);
+        MonoSingleton<PanoBoardRenderMaterialManager>.Instance.SetUpsideDown(isOn);
+    }
 }
 
 public class PIConnectionView : UIView { }
