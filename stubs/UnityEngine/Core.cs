@@ -96,7 +96,8 @@ namespace UnityEngine
         public GameObject(string name)
         {
             this.name = name;
-            transform = AddComponent<RectTransform>();
+            transform = new RectTransform { go = this, name = name };
+            components.Add(transform);
             Engine.roots.Add(this);
         }
 
@@ -130,6 +131,13 @@ namespace UnityEngine
             foreach (Component c in components) if (c is T t && !c.destroyed) return t;
             return default(T);
         }
+
+        public Component GetComponent(Type type)
+        {
+            return components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
+        }
+
+        public T[] GetComponents<T>() { return components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
 
         public T GetComponentInChildren<T>(bool includeInactive)
         {
@@ -243,8 +251,13 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; set; }
         public static DeviceOrientation deviceOrientation { get; set; } = DeviceOrientation.Portrait;
         public static bool GetMouseButtonDown(int button) { return false; }
+        public static bool GetKeyDown(KeyCode key) { return Engine.keyDownFrame == Engine.FrameCount && key == KeyCode.Escape; }
+        /// <summary>Presses the Android back key for the next frame.</summary>
+        public static void PressBack() { Engine.keyDownFrame = Engine.FrameCount + 1; }
         public static bool GetMouseButtonUp(int button) { return false; }
     }
+
+    public enum KeyCode { Escape = 27 }
 
     public sealed class Coroutine : IEnumerator
     {
@@ -334,6 +347,7 @@ namespace UnityEngine
         internal static readonly List<Component> toStart = new List<Component>();
         internal static float time, deltaTime;
         internal static bool loading;
+        internal static int keyDownFrame = -1;
         internal static string dataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "unity-persistent");
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
@@ -345,9 +359,14 @@ namespace UnityEngine
         /// <summary>Empties the scene and starts a new one whose persistentDataPath is the given folder.</summary>
         public static void Reset(string persistentDataPath)
         {
+            foreach (GameObject go in AllObjects().ToList())
+            {
+                go.destroyed = true;
+                foreach (Component c in go.components) c.destroyed = true;
+            }
             roots.Clear(); pendingDestroy.Clear(); invokes.Clear(); coroutines.Clear(); toStart.Clear();
             lock (Logs) Logs.Clear();
-            time = 0; deltaTime = 0; FrameCount = 0; QuitRequested = false;
+            time = 0; deltaTime = 0; FrameCount = 0; keyDownFrame = -1; QuitRequested = false;
             dataPath = persistentDataPath;
             System.IO.Directory.CreateDirectory(dataPath);
             Screen.orientation = ScreenOrientation.Portrait;
