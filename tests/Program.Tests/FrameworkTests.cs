@@ -1,7 +1,0 @@
-using Xunit;
-
-public class FrameworkTests
-{
-    [Fact]
-    public void Builds() { Assert.True(true); }
-}

@@ -1,0 +1,47 @@
+using System.IO;
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+
+public class HostTests
+{
+    public static string NewDataDir()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "program-tests", Path.GetRandomFileName());
+        Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    [Theory]
+    [InlineData("usb")]
+    [InlineData("rz")]
+    [InlineData("yj")]
+    public void EachFlavourBuildsAndRunsFramesWithoutError(string flavour)
+    {
+        SceneBuilder.Build(flavour, NewDataDir());
+        Engine.RunFor(1);
+        Assert.DoesNotContain(Engine.Logs, l => l.StartsWith("Exception") || l.StartsWith("Error"));
+        Assert.Contains("Tab0 [on]", Commands.Run("show Canvas/SwitchBar"));
+        Engine.Quit();
+    }
+
+    [Fact]
+    public void CommandsActOnTheScene()
+    {
+        SceneBuilder.Build("usb", NewDataDir());
+        Engine.Step();
+        Commands.Run("click Canvas/SwitchBar/Tab1");
+        string screen = Commands.Run("show Canvas");
+        Assert.Contains("FileSystem", screen);
+        Assert.DoesNotContain("Home", screen);
+        float before = Time.time;
+        Commands.Run("wait 2");
+        Assert.Equal(2, Time.time - before, 1);
+        Commands.Run("send NoSuchObject Foo");
+        Assert.Contains(Engine.Logs, l => l.Contains("no object NoSuchObject"));
+        Assert.StartsWith("error:", Commands.Run("fly away"));
+        Commands.Run("quit");
+        Assert.True(Engine.QuitRequested);
+    }
+}
