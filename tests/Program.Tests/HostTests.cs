@@ -23,7 +23,6 @@ public class HostTests
         Engine.RunFor(1);
         Assert.DoesNotContain(Engine.Logs, l => l.StartsWith("Exception") || l.StartsWith("Error"));
         Assert.Contains("Tab0 [on]", Commands.Run("show Canvas/SwitchBar"));
-        Engine.Quit();
     }
 
     [Fact]
