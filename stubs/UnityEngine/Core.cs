@@ -121,7 +121,7 @@ namespace UnityEngine
             c.go = this;
             c.name = name;
             components.Add(c);
-            if (activeInHierarchy && !Engine.loading) Engine.Wake(c);
+            if (c is Behaviour && activeInHierarchy && !Engine.loading) Engine.Wake(c);
             return c;
         }
 
@@ -345,6 +345,7 @@ namespace UnityEngine
         /// <summary>Empties the scene and starts a new one whose persistentDataPath is the given folder.</summary>
         public static void Reset(string persistentDataPath)
         {
+            foreach (GameObject g in AllObjects().ToList()) { g.destroyed = true; g.components.ForEach(c => c.destroyed = true); }
             roots.Clear(); pendingDestroy.Clear(); invokes.Clear(); coroutines.Clear(); toStart.Clear();
             lock (Logs) Logs.Clear();
             time = 0; deltaTime = 0; FrameCount = 0; QuitRequested = false;
@@ -520,6 +521,7 @@ namespace UnityEngine
                         object v = f.GetValue(from);
                         if (v is Object ov && map.TryGetValue(ov, out Object mapped)) v = mapped;
                         else if (v is Events.UnityEventBase) v = Activator.CreateInstance(v.GetType());
+                        else if (v is IList list) v = v is Array a ? a.Clone() : Activator.CreateInstance(v.GetType(), list);
                         f.SetValue(pair.Value, v);
                     }
             }
