@@ -26,6 +26,7 @@ public class PICaptureCenterView : UIView
     {
         MonoSingleton<HardwareInterfaceManager>.Instance.GetUIStateCacheService().SetCamDirDown(isOn);
         MonoSingleton<PanoBoardRenderMaterialManager>.Instance.SetUpsideDown(isOn);
+        Bool_Base_Msg.Send<C2C_CamDirUpDown>(isOn);
     }
 }
 

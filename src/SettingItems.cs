@@ -69,7 +69,6 @@ public class WTQualityItem : UIView
         base.Start();
         mTitle.SetLocalizationName(mOptionItem._Name);
         // Runs before the toggle's own Start, which shows the row as its start value says.
-        mToggle._ParentItem = this;
         mToggle._InitIsOn = mToggle.isOn;
     }
 }

@@ -26,7 +26,8 @@ namespace Host
             Type service = rz ? typeof(HardwareInterface.RZ.RZService)
                 : flavour == "yj" ? typeof(HardwareInterface.YJ.YJService) : typeof(HardwareInterface.USB.USBService);
             if (flavour != "usb" && flavour != "rz" && flavour != "yj") throw new ArgumentException("flavour must be usb, rz or yj");
-            new GameObject(service.Name).AddComponent(service);
+            var svc = (RemoteDeviceServiceBase)new GameObject(service.Name).AddComponent(service);
+            svc._MainSettingPageConfig = SettingPageConfig.Load(rz ? "RZ" : "USB");
             if (flavour == "yj") Add<YJServiceManager>("YJServiceManager");
             Add<DecoderManager>("DecoderManager");
             Add<TimerManager>("TimerManager");
@@ -58,7 +59,7 @@ namespace Host
                 Child(files, "FileEdit").AddComponent<RZFileEditView>();
                 Child(settings, "OptionView").AddComponent<RZWTPIItemOptionView>();
                 GameObject page = Child(settings, "SettingPage");
-                page.AddComponent<RZSettingScrollView>();
+                page.AddComponent<RZSettingScrollView>()._TableTitleName = "setting_camera";
                 page.AddComponent<ScrollRect>().content = (RectTransform)Child(page, "Content").transform;
                 GameObject item = Prefab<RZSettingScrollItemView>("SettingItem");
                 Set(page.GetComponent<RZSettingScrollView>(), "_ItemPrefab", item);
@@ -79,9 +80,14 @@ namespace Host
                 files.AddComponent<USBFileSystemOneDeviceView>();
                 Child(files, "FileList").AddComponent<USBFileListView>();
                 Child(files, "FileEdit").AddComponent<USBFileEditView>();
+                SettingPageConfig.SettingItem quality = svc._MainSettingPageConfig.GetSubTableSettingPageConfig("setting_camera").GetItems()[0];
                 for (int i = 0; i < 2; i++)
                 {
-                    QualityRow(Child(settings, "Quality" + i));
+                    WTQualityItem row = QualityRow(Child(settings, "Quality" + i));
+                    row.mItem = quality;
+                    row.mCmd = quality._EnumCmdReq;
+                    row.mValue = i;
+                    row.mOptionItem = quality._OptionTable._Items[i];
                 }
             }
 
@@ -157,12 +163,14 @@ namespace Host
         }
 
         /// <summary>A quality option row: its toggle is a USBToggle whose parent item is the row.</summary>
-        static void QualityRow(GameObject row)
+        static WTQualityItem QualityRow(GameObject row)
         {
             WTQualityItem quality = row.AddComponent<WTQualityItem>();
             USBToggle toggle = Child(row, "mToggle").AddComponent<USBToggle>();
             toggle._ParentItem = quality;
+            toggle.targetGraphic = Child(toggle.gameObject, "Background").AddComponent<Image>();
             quality.mToggle = toggle;
+            return quality;
         }
 
         static GameObject Prefab<T>(string name) where T : Component
@@ -198,6 +206,11 @@ namespace Host
             {
                 if (f.IsDefined(typeof(HideInInspector)) || f.GetValue(c) is UnityEngine.Object o && o) continue;
                 Type t = f.FieldType;
+                if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))
+                {
+                    if (f.GetValue(c) == null) f.SetValue(c, Activator.CreateInstance(t));
+                    continue;
+                }
                 if (t == typeof(GameObject))
                 {
                     if (!f.Name.Contains("Prefab")) f.SetValue(c, Child(c.gameObject, f.Name));
