@@ -169,6 +169,7 @@ namespace Host
             USBToggle toggle = Child(row, "mToggle").AddComponent<USBToggle>();
             toggle._ParentItem = quality;
             toggle.targetGraphic = Child(toggle.gameObject, "Background").AddComponent<Image>();
+            toggle._Mark = Child(toggle.gameObject, "_Mark");
             quality.mToggle = toggle;
             return quality;
         }

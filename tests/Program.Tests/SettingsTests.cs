@@ -80,6 +80,7 @@ public class SettingsTests
         Assert.Equal(new[] { false, false, true }, Active<WTQualityItem>().Select(r => r.mToggle.isOn));
         Commands.Run("back");
         Assert.False(Picker.gameObject.activeSelf);
+        Assert.DoesNotContain(Engine.Logs, l => l.StartsWith("Exception"));
     }
 
     [Fact]
@@ -134,6 +135,7 @@ public class SettingsTests
         Assert.True(row.mToggle._Mark.activeSelf);
         Assert.Equal(0, PISettingDeviceParser.GetIntValueByCmd(CMD.REQ_SET_PHOTO_QUALITY));
         Assert.Single(answers);
+        Assert.DoesNotContain(Engine.Logs, l => l.StartsWith("Exception"));
     }
 
     static PIConfirmMessageView Tip()
@@ -184,7 +186,7 @@ public class SettingsTests
         ViewModeView modes = UIViewSingleton<ViewModeView>.Instance;
         Assert.Same(view.transform, modes.transform.parent);
         Assert.Equal(new[] { "SMT_SPHERE_IN", "SMT_SPHERE_OUT", "SMT_ASTEROID", "SMT_ONE_EYE_PANO" },
-            modes.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name));
+            modes.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.gameObject.name));
 
         Tap(view.mUpsideToggle);
         Assert.False(cache.GetCamDirDown());
