@@ -1,8 +1,13 @@
+using HardwareInterface;
 using UnityEngine;
 
 /// <summary>Capture helper of the USB camera.</summary>
 public class USBCaptureHelper : MonoSingleton<USBCaptureHelper>
 {
     public bool isUpdateFileView;
-    public void StopRecord() { }
+
+    public void StopRecord()
+    {
+        HardwareInterfaceManager.Instance.Req_Command(ENUM_COMMAND_DEF.REQ_RECORD_STOP);
+    }
 }

@@ -1,5 +1,6 @@
 namespace HardwareInterface.USB
 {
+    /// <summary>Raw message types of the device; each REQ_ is followed by its RSP_.</summary>
     public enum IOTYPE
     {
         NONE,
@@ -28,11 +29,21 @@ namespace HardwareInterface.USB
         MAX,
     }
 
-    public class IOMsg
+    /// <summary>A device message: its type, then its payload.</summary>
+    public class IOMsg : DeviceMsg
     {
-        public IOMsg() { }
         public IOTYPE IOType;
-        public static IOMsg CreateRspMsg(byte[] data) => default;
-        public static IOMsg CreateRspMsg(IOTYPE type, byte[] data) => default;
+
+        /// <summary>Reads the type from the data.</summary>
+        public static IOMsg CreateRspMsg(byte[] data)
+        {
+            return new IOMsg { IOType = (IOTYPE)TypeOf(data), _Data = DataOf(data) };
+        }
+
+        /// <summary>Takes the type as given and the whole data as payload.</summary>
+        public static IOMsg CreateRspMsg(IOTYPE type, byte[] data)
+        {
+            return new IOMsg { IOType = type, _Data = data };
+        }
     }
 }
