@@ -129,6 +129,8 @@ namespace Host
 
             foreach (GameObject go in Engine.AllObjects().ToList()) WireAll(go);
             Engine.EndLoad();
+            HardwareInterfaceManager.Instance.Init();
+            HardwareInterfaceManager.Instance.OnUILoadComplete();
         }
 
         /// <summary>Finds an object by its path from a root ("Canvas/FileSystem"), or by name anywhere, active or not.</summary>

@@ -1,0 +1,280 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using CoreFramework;
+using Host;
+using HardwareInterface;
+using HardwareInterface.RZ;
+using HardwareInterface.USB;
+using UnityEngine;
+using Xunit;
+
+public class DeviceServiceTests
+{
+    static HardwareInterfaceManager Him { get { return HardwareInterfaceManager.Instance; } }
+    static ConnectDevice Device { get { return Him.GetConnectDevice(); } }
+
+    static T Service<T>(string flavour) where T : RemoteDeviceServiceBase
+    {
+        SceneBuilder.Build(flavour, HostTests.NewDataDir());
+        Engine.Step();
+        return (T)Him.GetRemoteDeviceService();
+    }
+
+    static List<T> Listen<T>() where T : Message
+    {
+        var got = new List<T>();
+        Message.AddListener<T>(m => got.Add(m));
+        return got;
+    }
+
+    static List<ENUM_COMMAND_DEF> Answers()
+    {
+        var got = new List<ENUM_COMMAND_DEF>();
+        Message.AddListener<CmdBase>(m => got.Add(m._Cmd));
+        return got;
+    }
+
+    static List<PIConfirmMessageView> Dialogs(string text)
+    {
+        return Engine.AllObjects().Select(g => g.GetComponent<PIConfirmMessageView>())
+            .Where(v => v && v.gameObject.activeInHierarchy && v.mText.text == text).ToList();
+    }
+
+    static string L(string name) { return LocalizationConfig.Instance.GetStringByName(name); }
+    static string Toast { get { PIToastView t = UIViewSingleton<PIToastView>.Instance; return t.gameObject.activeSelf ? t.mText.text : null; } }
+    static int Toasts(string text) { return Engine.Logs.Count(l => l == "Toast: " + text); }
+
+    [Fact]
+    public void J1_UsbConnectGoesOnlineAndTheFileScreenAsksForFilesAndCard()
+    {
+        USBService usb = Service<USBService>("usb");
+        Assert.Equal(1, Device.GetValueByCmd<int>(ENUM_COMMAND_DEF.REQ_SET_PHOTO_QUALITY, 0));
+        Commands.Run("click Canvas/SwitchBar/Tab1");
+        var connected = Listen<RSP_CONNECT_DEVICE_CMD>();
+        var answers = Answers();
+        Commands.Run("send USBService OnUSBConnect attached");
+        Assert.True(Him.IsOnline());
+        Assert.Single(connected);
+        Engine.RunFor(0.2f);
+        Assert.Contains(ENUM_COMMAND_DEF.RSP_GET_FILE_LIST, answers);
+        Assert.Contains(ENUM_COMMAND_DEF.RSP_CHECK_TF_CARD, answers);
+    }
+
+    [Fact]
+    public void J2_UsbDetachGoesOfflineToTheFirstTabAndClosesDialogs()
+    {
+        USBService usb = Service<USBService>("usb");
+        usb.OnUSBConnect("attached");
+        PIConfirmMessageViewManager.Instance.Show("busy", null, null, -1, PIConfirmMessageViewManager.ENUM_CONFIRM_MESSAGE_VIEW.ECMV_NONE, PIConfirmMessageViewManager.ENUM_SWITCH_PREFAB.ONE);
+        var tabs = Listen<C2C_SetSwitchBar_Index>();
+        var offline = Listen<N2C_OfflineError>();
+        Commands.Run("send USBService OnUSBDisconnect onDettach");
+        Engine.Step();
+        Assert.False(Him.IsOnline());
+        Assert.Equal(0, tabs.Single()._Index);
+        Assert.Single(offline);
+        Assert.Empty(Dialogs("busy"));
+    }
+
+    [Fact]
+    public void J3_UsbAuthorizationOkToastsAfterASecondElseTheDialogQuits()
+    {
+        USBService usb = Service<USBService>("usb");
+        usb.StartCoroutine(usb.CheckIC());
+        Engine.RunFor(2.1f);
+        Assert.Single(Dialogs(L("security_warning_authorize_checking")));
+        Engine.RunFor(5f);
+        Assert.Empty(Dialogs(L("security_warning_authorize_checking")));
+
+        Commands.Run("send USBService OnUSBCheckIC ok");
+        Engine.RunFor(0.9f);
+        Assert.NotEqual(L("security_warning_authorized"), Toast);
+        Engine.RunFor(0.2f);
+        Assert.Equal(L("security_warning_authorized"), Toast);
+
+        Commands.Run("send USBService OnUSBCheckIC refused");
+        Engine.Step();
+        PIConfirmMessageView dialog = Dialogs(L("security_warning_unauthorized")).Single();
+        Assert.False(dialog.mCancel.gameObject.activeSelf);
+        Assert.False(Engine.QuitRequested);
+        dialog.mOK.Press();
+        Assert.True(Engine.QuitRequested);
+    }
+
+    [Fact]
+    public void J3_FirstInsertLetsTheConnectCloseTheCheckingDialog()
+    {
+        USBService usb = Service<USBService>("usb");
+        PIConfirmMessageViewManager.Instance.Show("checking", null, null, -1, PIConfirmMessageViewManager.ENUM_CONFIRM_MESSAGE_VIEW.ECMV_NONE, PIConfirmMessageViewManager.ENUM_SWITCH_PREFAB.ONE);
+        usb.OnUSBConnect("attached");
+        Engine.Step();
+        Assert.Single(Dialogs("checking"));
+        Commands.Run("send USBService CheckFirstInsertDevice true");
+        usb.OnUSBConnect("attached");
+        Engine.Step();
+        Assert.Empty(Dialogs("checking"));
+    }
+
+    [Fact]
+    public void J4_UsbReceiverToastsAndAPhoneCallStopsTheRecordingOnTheDevice()
+    {
+        Service<USBService>("usb");
+        var answers = Answers();
+        Commands.Run("send USBService OnUSBReceiver hello");
+        Assert.Equal("hello", Toast);
+        Engine.RunFor(2.1f);
+        Assert.Null(Toast);
+        Commands.Run("send USBService OnUSBPhoneCall ringing");
+        Engine.RunFor(0.1f);
+        Assert.Equal(new[] { ENUM_COMMAND_DEF.RSP_RECORD_STOP }, answers);
+    }
+
+    [Fact]
+    public void J5_ACommandGoesToTheDeviceAndItsAnswerIsStoredAsAreReports()
+    {
+        USBService usb = Service<USBService>("usb");
+        var answers = Answers();
+        Him.Req_Command(ENUM_COMMAND_DEF.REQ_SET_PHOTO_QUALITY, 2);
+        Assert.Equal(1, Device.GetValueByCmd<int>(ENUM_COMMAND_DEF.REQ_SET_PHOTO_QUALITY, 0));
+        Engine.Step();
+        Assert.Equal(2, Device.GetValueByCmd<int>(ENUM_COMMAND_DEF.REQ_SET_PHOTO_QUALITY, 0));
+        Assert.Equal(new[] { ENUM_COMMAND_DEF.RSP_SET_PHOTO_QUALITY }, answers);
+
+        usb.OnReciveReportData(Encoding.UTF8.GetBytes("a.mp4,b.mp4"));
+        Assert.Equal(ENUM_COMMAND_DEF.RSP_GET_FILE_LIST, answers.Last());
+        Assert.Equal("b.mp4", Device.GetValueByCmd<string>(ENUM_COMMAND_DEF.REQ_GET_FILE_LIST, 1));
+    }
+
+    [Fact]
+    public void CommandMapToleratesSharedRawsAndSendsOnlyRealRawCommands()
+    {
+        USBService usb = Service<USBService>("usb");
+        var answers = Answers();
+        usb.OnReciveResponseData(BitConverter.GetBytes((int)HardwareInterface.USB.IOTYPE.NONE));
+        usb.OnReciveResponseData(BitConverter.GetBytes((int)HardwareInterface.USB.IOTYPE.MAX));
+        Assert.Equal(new[] { ENUM_COMMAND_DEF.RSP_SET_BRIGHTNESS, ENUM_COMMAND_DEF.RSP_REQUEST_FILE }, answers);
+        Assert.False(Him.IsOnline());
+
+        answers.Clear();
+        Him.Req_Command(ENUM_COMMAND_DEF.REQ_STOP_VIDEO_STREAM);
+        Him.Req_Command(ENUM_COMMAND_DEF.REQ_REQUEST_FILE, "a.mp4");
+        Him.Req_Command(ENUM_COMMAND_DEF.REQ_SET_KEYTONE, 1);
+        Engine.RunFor(0.2f);
+        Assert.Empty(answers);
+    }
+
+    [Fact]
+    public void KeepAliveAnswerKeepsOnlineAndAMissingAnswerTurnsOffline()
+    {
+        USBService usb = Service<USBService>("usb");
+        usb.OnUSBConnect("attached");
+        Him.Req_Command(ENUM_COMMAND_DEF.REQ_CONNECT_KEEPALIVE);
+        Engine.RunFor(4f);
+        Assert.True(Him.IsOnline());
+        usb.GetCmd(ENUM_COMMAND_DEF.REQ_CONNECT_KEEPALIVE).ProcessReq();
+        Engine.RunFor(2.9f);
+        Assert.True(Him.IsOnline());
+        Engine.RunFor(0.2f);
+        Assert.False(Him.IsOnline());
+    }
+
+    [Fact]
+    public void Dialogs_CancelOnlyWhenGivenTimeoutClosesToggleReports()
+    {
+        Service<USBService>("usb");
+        var m = PIConfirmMessageViewManager.Instance;
+        int cancelled = 0;
+        m.Show("two", null, () => cancelled++, 1, PIConfirmMessageViewManager.ENUM_CONFIRM_MESSAGE_VIEW.ECMV_WAITINGLOCK, PIConfirmMessageViewManager.ENUM_SWITCH_PREFAB.ONE);
+        Dialogs("two").Single().mCancel.Press();
+        Assert.Equal(1, cancelled);
+        Engine.Step();
+        Assert.Empty(Dialogs("two"));
+
+        m.Show("timed", null, null, 1, PIConfirmMessageViewManager.ENUM_CONFIRM_MESSAGE_VIEW.ECMV_WAITINGLOCK, PIConfirmMessageViewManager.ENUM_SWITCH_PREFAB.ONE);
+        Engine.RunFor(0.9f);
+        Assert.Single(Dialogs("timed"));
+        Engine.RunFor(0.2f);
+        Assert.Empty(Dialogs("timed"));
+
+        var ticks = new List<bool>();
+        m.ShowWithToggle("tip", null, "never", b => ticks.Add(b));
+        PIConfirmMessageView tip = Dialogs("tip").Single();
+        Assert.Equal("never", tip.mToggleText.text);
+        tip.mToggle.isOn = true;
+        tip.mToggle.isOn = false;
+        Assert.Equal(new[] { true, false }, ticks);
+    }
+
+    [Fact]
+    public void J12_RzConnectAsksConfigStoresVersionAndToastsUpgradeOnce()
+    {
+        Service<RZService>("rz");
+        var answers = Answers();
+        var connectView = Listen<V2V_Show_ConnectView>();
+        Commands.Run("send RZService OnRZConnect attached");
+        Assert.True(Him.IsOnline());
+        Engine.Step();
+        Assert.Contains(ENUM_COMMAND_DEF.RSP_GET_CONFIG, answers);
+
+        Commands.Run("send RZService OnRZGetFwVersion 1.0.2");
+        Commands.Run("send RZService OnRZGetFwVersion Fail");
+        Assert.Equal("1.0.2", Device.GetValueByCmd<string>(ENUM_COMMAND_DEF.REQ_FIRMWARE_VERSION, 0));
+
+        Commands.Run("send RZService OnRZUpgradeFirmware done");
+        Assert.Equal("OnRZUpgradeFirmware Upgrade Complete!", Toast);
+        Assert.False(Him.IsOnline());
+        Assert.True(connectView.Single()._b);
+        Commands.Run("send RZService OnRZGetFwVersion 1.0.2");
+        Commands.Run("send RZService OnRZGetFwVersion 1.0.2");
+        Assert.Equal(1, Toasts("OnRZGetFwVersion Upgrade Succuess!"));
+
+        Commands.Run("send RZService OnRZConnect attached");
+        Commands.Run("send RZService OnRZDisconnect Detached");
+        Assert.False(Him.IsOnline());
+        Assert.Equal(2, connectView.Count);
+        Assert.Equal(L("view_device_detach"), Toast);
+    }
+
+    [Fact]
+    public void J13_RzAuthorizationAttachAndVerify()
+    {
+        Service<RZService>("rz");
+        var capture = Listen<V2V_Show_CaptureCenter>();
+        Commands.Run("send RZService OnRZCheckIC ok");
+        Assert.Equal("AUTHORIZED", Toast);
+        Commands.Run("send RZService OnRZReceiver attached");
+        Assert.Equal(L("view_device_attach"), Toast);
+        Assert.Single(capture);
+
+        Commands.Run("send RZService VerifyDevice Fail");
+        Dialogs(L("app_unauthorized_user")).Single().mOK.Press();
+        Engine.Step();
+        Assert.False(Engine.QuitRequested);
+        Commands.Run("send RZService OnRZCheckIC refused");
+        Dialogs(L("app_unauthorized_user")).Single().mOK.Press();
+        Assert.True(Engine.QuitRequested);
+    }
+
+    [Fact]
+    public void CreateTimeFromTheNameCarriesSuffixSecondsAndThumbnailTakes19Characters()
+    {
+        USBService usb = Service<USBService>("usb");
+        var file = new RawFile("2024_01_05_13_59_50_75.mp4");
+        usb.SetFileCreateTime(file);
+        Assert.Equal(new DateTime(2024, 1, 5, 14, 1, 5), file.getCreateTime());
+        file = new RawFile("2024_01_05_23_59_59_1.mp4");
+        usb.SetFileCreateTime(file);
+        Assert.Equal(new DateTime(2024, 1, 6, 0, 0, 0), file.getCreateTime());
+        usb.SetLocalThumbFullPathNameByFileName(file);
+        Assert.EndsWith("2024_01_05_23_59_59.jpg", file.getThumbLocal());
+        Assert.ThrowsAny<Exception>(() => usb.SetFileCreateTime(new RawFile("2024_01_05.mp4")));
+
+        RZService rz = Service<RZService>("rz");
+        file = new RawFile("2021_03_05_14_07_09_5.jpg");
+        rz.SetFileCreateTime(file);
+        Assert.Equal(new DateTime(2021, 3, 5, 14, 7, 9), file.getCreateTime());
+        Assert.ThrowsAny<Exception>(() => rz.SetFileCreateTime(new RawFile("2021_03_05")));
+    }
+}
