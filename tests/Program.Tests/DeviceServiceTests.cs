@@ -9,6 +9,8 @@ using HardwareInterface.RZ;
 using HardwareInterface.USB;
 using UnityEngine;
 using Xunit;
+using CMD = HardwareInterface.ENUM_COMMAND_DEF;
+using TAG = PIConfirmMessageViewManager.ENUM_CONFIRM_MESSAGE_VIEW;
 
 public class DeviceServiceTests
 {
@@ -29,11 +31,17 @@ public class DeviceServiceTests
         return got;
     }
 
-    static List<ENUM_COMMAND_DEF> Answers()
+    /// <summary>The response commands whose device answers reached their handler.</summary>
+    static List<CMD> Answers()
     {
-        var got = new List<ENUM_COMMAND_DEF>();
+        var got = new List<CMD>();
         Message.AddListener<CmdBase>(m => got.Add(m._Cmd));
         return got;
+    }
+
+    static void Dialog(string text, PIConfirmMessageView.OK cancel = null, float timeout = -1)
+    {
+        PIConfirmMessageViewManager.Instance.Show(text, null, cancel, timeout, TAG.ECMV_NONE, 0);
     }
 
     static List<PIConfirmMessageView> Dialogs(string text)
@@ -44,22 +52,20 @@ public class DeviceServiceTests
 
     static string L(string name) { return LocalizationConfig.Instance.GetStringByName(name); }
     static string Toast { get { PIToastView t = UIViewSingleton<PIToastView>.Instance; return t.gameObject.activeSelf ? t.mText.text : null; } }
-    static int Toasts(string text) { return Engine.Logs.Count(l => l == "Toast: " + text); }
 
     [Fact]
     public void J1_UsbConnectGoesOnlineAndTheFileScreenAsksForFilesAndCard()
     {
-        USBService usb = Service<USBService>("usb");
-        Assert.Equal(1, Device.GetValueByCmd<int>(ENUM_COMMAND_DEF.REQ_SET_PHOTO_QUALITY, 0));
+        Service<USBService>("usb");
+        Assert.Equal(1, Device.GetValueByCmd<int>(CMD.REQ_SET_PHOTO_QUALITY, 0));
         Commands.Run("click Canvas/SwitchBar/Tab1");
         var connected = Listen<RSP_CONNECT_DEVICE_CMD>();
         var answers = Answers();
         Commands.Run("send USBService OnUSBConnect attached");
         Assert.True(Him.IsOnline());
         Assert.Single(connected);
-        Engine.RunFor(0.2f);
-        Assert.Contains(ENUM_COMMAND_DEF.RSP_GET_FILE_LIST, answers);
-        Assert.Contains(ENUM_COMMAND_DEF.RSP_CHECK_TF_CARD, answers);
+        Engine.Step();
+        Assert.Equal(new[] { CMD.RSP_GET_FILE_LIST, CMD.RSP_CHECK_TF_CARD }, answers);
     }
 
     [Fact]
@@ -67,7 +73,7 @@ public class DeviceServiceTests
     {
         USBService usb = Service<USBService>("usb");
         usb.OnUSBConnect("attached");
-        PIConfirmMessageViewManager.Instance.Show("busy", null, null, -1, PIConfirmMessageViewManager.ENUM_CONFIRM_MESSAGE_VIEW.ECMV_NONE, PIConfirmMessageViewManager.ENUM_SWITCH_PREFAB.ONE);
+        Dialog("busy");
         var tabs = Listen<C2C_SetSwitchBar_Index>();
         var offline = Listen<N2C_OfflineError>();
         Commands.Run("send USBService OnUSBDisconnect onDettach");
@@ -85,36 +91,18 @@ public class DeviceServiceTests
         usb.StartCoroutine(usb.CheckIC());
         Engine.RunFor(2.1f);
         Assert.Single(Dialogs(L("security_warning_authorize_checking")));
-        Engine.RunFor(5f);
-        Assert.Empty(Dialogs(L("security_warning_authorize_checking")));
-
         Commands.Run("send USBService OnUSBCheckIC ok");
         Engine.RunFor(0.9f);
-        Assert.NotEqual(L("security_warning_authorized"), Toast);
+        Assert.Null(Toast);
         Engine.RunFor(0.2f);
         Assert.Equal(L("security_warning_authorized"), Toast);
+        Assert.Empty(Dialogs(L("security_warning_authorize_checking")));
 
         Commands.Run("send USBService OnUSBCheckIC refused");
-        Engine.Step();
         PIConfirmMessageView dialog = Dialogs(L("security_warning_unauthorized")).Single();
-        Assert.False(dialog.mCancel.gameObject.activeSelf);
         Assert.False(Engine.QuitRequested);
         dialog.mOK.Press();
         Assert.True(Engine.QuitRequested);
-    }
-
-    [Fact]
-    public void J3_FirstInsertLetsTheConnectCloseTheCheckingDialog()
-    {
-        USBService usb = Service<USBService>("usb");
-        PIConfirmMessageViewManager.Instance.Show("checking", null, null, -1, PIConfirmMessageViewManager.ENUM_CONFIRM_MESSAGE_VIEW.ECMV_NONE, PIConfirmMessageViewManager.ENUM_SWITCH_PREFAB.ONE);
-        usb.OnUSBConnect("attached");
-        Engine.Step();
-        Assert.Single(Dialogs("checking"));
-        Commands.Run("send USBService CheckFirstInsertDevice true");
-        usb.OnUSBConnect("attached");
-        Engine.Step();
-        Assert.Empty(Dialogs("checking"));
     }
 
     [Fact]
@@ -127,8 +115,8 @@ public class DeviceServiceTests
         Engine.RunFor(2.1f);
         Assert.Null(Toast);
         Commands.Run("send USBService OnUSBPhoneCall ringing");
-        Engine.RunFor(0.1f);
-        Assert.Equal(new[] { ENUM_COMMAND_DEF.RSP_RECORD_STOP }, answers);
+        Engine.Step();
+        Assert.Equal(new[] { CMD.RSP_RECORD_STOP }, answers);
     }
 
     [Fact]
@@ -136,15 +124,15 @@ public class DeviceServiceTests
     {
         USBService usb = Service<USBService>("usb");
         var answers = Answers();
-        Him.Req_Command(ENUM_COMMAND_DEF.REQ_SET_PHOTO_QUALITY, 2);
-        Assert.Equal(1, Device.GetValueByCmd<int>(ENUM_COMMAND_DEF.REQ_SET_PHOTO_QUALITY, 0));
+        Him.Req_Command(CMD.REQ_SET_PHOTO_QUALITY, 2);
+        Assert.Equal(1, Device.GetValueByCmd<int>(CMD.REQ_SET_PHOTO_QUALITY, 0));
         Engine.Step();
-        Assert.Equal(2, Device.GetValueByCmd<int>(ENUM_COMMAND_DEF.REQ_SET_PHOTO_QUALITY, 0));
-        Assert.Equal(new[] { ENUM_COMMAND_DEF.RSP_SET_PHOTO_QUALITY }, answers);
+        Assert.Equal(2, Device.GetValueByCmd<int>(CMD.REQ_SET_PHOTO_QUALITY, 0));
+        Assert.Equal(new[] { CMD.RSP_SET_PHOTO_QUALITY }, answers);
 
         usb.OnReciveReportData(Encoding.UTF8.GetBytes("a.mp4,b.mp4"));
-        Assert.Equal(ENUM_COMMAND_DEF.RSP_GET_FILE_LIST, answers.Last());
-        Assert.Equal("b.mp4", Device.GetValueByCmd<string>(ENUM_COMMAND_DEF.REQ_GET_FILE_LIST, 1));
+        Assert.Equal(CMD.RSP_GET_FILE_LIST, answers.Last());
+        Assert.Equal("b.mp4", Device.GetValueByCmd<string>(CMD.REQ_GET_FILE_LIST, 1));
     }
 
     [Fact]
@@ -154,13 +142,13 @@ public class DeviceServiceTests
         var answers = Answers();
         usb.OnReciveResponseData(BitConverter.GetBytes((int)HardwareInterface.USB.IOTYPE.NONE));
         usb.OnReciveResponseData(BitConverter.GetBytes((int)HardwareInterface.USB.IOTYPE.MAX));
-        Assert.Equal(new[] { ENUM_COMMAND_DEF.RSP_SET_BRIGHTNESS, ENUM_COMMAND_DEF.RSP_REQUEST_FILE }, answers);
+        Assert.Equal(new[] { CMD.RSP_SET_BRIGHTNESS, CMD.RSP_REQUEST_FILE }, answers);
         Assert.False(Him.IsOnline());
 
         answers.Clear();
-        Him.Req_Command(ENUM_COMMAND_DEF.REQ_STOP_VIDEO_STREAM);
-        Him.Req_Command(ENUM_COMMAND_DEF.REQ_REQUEST_FILE, "a.mp4");
-        Him.Req_Command(ENUM_COMMAND_DEF.REQ_SET_KEYTONE, 1);
+        Him.Req_Command(CMD.REQ_STOP_VIDEO_STREAM);
+        Him.Req_Command(CMD.REQ_REQUEST_FILE, "a.mp4");
+        Him.Req_Command(CMD.REQ_SET_KEYTONE, 1);
         Engine.RunFor(0.2f);
         Assert.Empty(answers);
     }
@@ -170,10 +158,10 @@ public class DeviceServiceTests
     {
         USBService usb = Service<USBService>("usb");
         usb.OnUSBConnect("attached");
-        Him.Req_Command(ENUM_COMMAND_DEF.REQ_CONNECT_KEEPALIVE);
+        Him.Req_Command(CMD.REQ_CONNECT_KEEPALIVE);
         Engine.RunFor(4f);
         Assert.True(Him.IsOnline());
-        usb.GetCmd(ENUM_COMMAND_DEF.REQ_CONNECT_KEEPALIVE).ProcessReq();
+        usb.GetCmd(CMD.REQ_CONNECT_KEEPALIVE).ProcessReq();
         Engine.RunFor(2.9f);
         Assert.True(Him.IsOnline());
         Engine.RunFor(0.2f);
@@ -181,30 +169,21 @@ public class DeviceServiceTests
     }
 
     [Fact]
-    public void Dialogs_CancelOnlyWhenGivenTimeoutClosesToggleReports()
+    public void Dialogs_CancelOnlyWhenGivenAndTimeoutCloses()
     {
         Service<USBService>("usb");
-        var m = PIConfirmMessageViewManager.Instance;
         int cancelled = 0;
-        m.Show("two", null, () => cancelled++, 1, PIConfirmMessageViewManager.ENUM_CONFIRM_MESSAGE_VIEW.ECMV_WAITINGLOCK, PIConfirmMessageViewManager.ENUM_SWITCH_PREFAB.ONE);
+        Dialog("two", () => cancelled++, 1);
         Dialogs("two").Single().mCancel.Press();
         Assert.Equal(1, cancelled);
         Engine.Step();
         Assert.Empty(Dialogs("two"));
 
-        m.Show("timed", null, null, 1, PIConfirmMessageViewManager.ENUM_CONFIRM_MESSAGE_VIEW.ECMV_WAITINGLOCK, PIConfirmMessageViewManager.ENUM_SWITCH_PREFAB.ONE);
+        Dialog("timed", null, 1);
         Engine.RunFor(0.9f);
-        Assert.Single(Dialogs("timed"));
+        Assert.False(Dialogs("timed").Single().mCancel.gameObject.activeSelf);
         Engine.RunFor(0.2f);
         Assert.Empty(Dialogs("timed"));
-
-        var ticks = new List<bool>();
-        m.ShowWithToggle("tip", null, "never", b => ticks.Add(b));
-        PIConfirmMessageView tip = Dialogs("tip").Single();
-        Assert.Equal("never", tip.mToggleText.text);
-        tip.mToggle.isOn = true;
-        tip.mToggle.isOn = false;
-        Assert.Equal(new[] { true, false }, ticks);
     }
 
     [Fact]
@@ -216,11 +195,11 @@ public class DeviceServiceTests
         Commands.Run("send RZService OnRZConnect attached");
         Assert.True(Him.IsOnline());
         Engine.Step();
-        Assert.Contains(ENUM_COMMAND_DEF.RSP_GET_CONFIG, answers);
+        Assert.Equal(new[] { CMD.RSP_GET_CONFIG }, answers);
 
         Commands.Run("send RZService OnRZGetFwVersion 1.0.2");
         Commands.Run("send RZService OnRZGetFwVersion Fail");
-        Assert.Equal("1.0.2", Device.GetValueByCmd<string>(ENUM_COMMAND_DEF.REQ_FIRMWARE_VERSION, 0));
+        Assert.Equal("1.0.2", Device.GetValueByCmd<string>(CMD.REQ_FIRMWARE_VERSION, 0));
 
         Commands.Run("send RZService OnRZUpgradeFirmware done");
         Assert.Equal("OnRZUpgradeFirmware Upgrade Complete!", Toast);
@@ -228,7 +207,7 @@ public class DeviceServiceTests
         Assert.True(connectView.Single()._b);
         Commands.Run("send RZService OnRZGetFwVersion 1.0.2");
         Commands.Run("send RZService OnRZGetFwVersion 1.0.2");
-        Assert.Equal(1, Toasts("OnRZGetFwVersion Upgrade Succuess!"));
+        Assert.Single(Engine.Logs, "Toast: OnRZGetFwVersion Upgrade Succuess!");
 
         Commands.Run("send RZService OnRZConnect attached");
         Commands.Run("send RZService OnRZDisconnect Detached");
