@@ -1,66 +1,210 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
-using UnityEngine.UI;
-using UnityEngine.Events;
-using CoreFramework;
 using HardwareInterface;
+using RenderHeads.Media.AVProVideo;
 
+/// <summary>
+/// Holds the decoder slots of the device service and runs the current decoder every frame.
+/// </summary>
 public class DecoderManager : MonoSingleton<DecoderManager>
 {
     public enum ENUMDECODERSTATE { EDS_STREAM_FROM_DEVICE }
+
+    private DecoderBase m_PauseSplash;
+    private DecoderBase m_DeviceStreamDecoder;
+    private DecoderBase m_HttpStreamDecoder;
+    private DecoderBase m_PhotoDecoder;
+    private DecoderBase m_CurrentDecoder;
+    private bool m_DeviceHardware;
+
     public void Init(DecoderBase pauseSplash, DecoderBase deviceStreamDecoder, DecoderBase deviceStreamDecoderFromRaw,
-                     DecoderBase httpStreamDecoder, DecoderBase photoDecoder) { }
-    public void StartDeviceDecoder() { }
-    public void StopDecoder() { }
-    public DecoderBase GetCurrentDecoder() => default;
-    public void SetCurrentDeviceHardware(bool hardware) { }
-    public void SetCurrentVideoFileHardware(bool hardware) { }
-    /// <summary>Makes the video-file decoder current and opens the file with it.</summary>
-    public void StartVideoFileDecoder(RawFile file) { }
-    /// <summary>Makes the photo decoder current and shows the photo with it.</summary>
-    public void StartPhotoDecoder(RawFile file) { }
+                     DecoderBase httpStreamDecoder, DecoderBase photoDecoder)
+    {
+        m_PauseSplash = pauseSplash;
+        m_DeviceStreamDecoder = deviceStreamDecoder;
+        m_HttpStreamDecoder = httpStreamDecoder;
+        m_PhotoDecoder = photoDecoder;
+    }
+
+    /// <summary>
+    /// With hardware decoding the live stream is played by the player of the first slot (YJ's ijk
+    /// player), else by the device stream decoder.
+    /// </summary>
+    public void StartDeviceDecoder()
+    {
+        StartDecoder(m_DeviceHardware ? m_PauseSplash : m_DeviceStreamDecoder, null);
+    }
+
+    public void StopDecoder()
+    {
+        if (m_CurrentDecoder != null)
+        {
+            m_CurrentDecoder.Deinit();
+            m_CurrentDecoder = null;
+        }
+    }
+
+    public DecoderBase GetCurrentDecoder()
+    {
+        return m_CurrentDecoder;
+    }
+
+    public void SetCurrentDeviceHardware(bool hardware)
+    {
+        m_DeviceHardware = hardware;
+    }
+
+    public void SetCurrentVideoFileHardware(bool hardware)
+    {
+    }
+
+    public void StartVideoFileDecoder(RawFile file)
+    {
+        StartDecoder(m_HttpStreamDecoder, file);
+    }
+
+    public void StartPhotoDecoder(RawFile file)
+    {
+        StartDecoder(m_PhotoDecoder, file);
+    }
+
+    private void StartDecoder(DecoderBase decoder, RawFile file)
+    {
+        StopDecoder();
+        m_CurrentDecoder = decoder;
+        if (decoder != null)
+        {
+            decoder.Init();
+            if (file != null)
+            {
+                decoder.Open(file.getLocation());
+            }
+        }
+    }
+
+    void Update()
+    {
+        if (m_CurrentDecoder != null)
+        {
+            m_CurrentDecoder.Process();
+        }
+    }
 }
 
 public class DecoderBase
 {
-    public virtual DecoderManager.ENUMDECODERSTATE _DecoderState => default;
+    private static Texture2D s_DefaultTex;
+
+    public virtual DecoderManager.ENUMDECODERSTATE _DecoderState
+    {
+        get { return default(DecoderManager.ENUMDECODERSTATE); }
+    }
+
     public virtual void Init() { }
     public virtual void Deinit() { }
     public virtual void Process() { }
-    public static Texture GetDefaultTex() => default;
+    public virtual void Open(string path) { }
+
+    /// <summary>The shared placeholder texture, never destroyed.</summary>
+    public static Texture GetDefaultTex()
+    {
+        if (!s_DefaultTex)
+        {
+            s_DefaultTex = new Texture2D(2, 2, TextureFormat.RGBA32, false);
+        }
+        return s_DefaultTex;
+    }
+
+    protected static void ShowFrame(Texture frame)
+    {
+        MonoSingleton<PanoBoardRenderMaterialManager>.Instance.ShowFrame(frame);
+    }
 }
 
+/// <summary>
+/// Loads a photo file into a texture and puts it on the boards.
+/// </summary>
 public class PhotoDecoder : DecoderBase
 {
+    private Texture2D m_Texture;
+
+    public override void Open(string path)
+    {
+        m_Texture = new Texture2D(2, 2, TextureFormat.RGBA32, false);
+        m_Texture.LoadImage(File.ReadAllBytes(path));
+        ShowFrame(m_Texture);
+    }
+
+    public override void Deinit()
+    {
+        if (m_Texture)
+        {
+            Object.Destroy(m_Texture);
+        }
+    }
 }
 
+/// <summary>
+/// Plays a video file with an AVPro MediaPlayer and puts each new frame texture on the boards.
+/// </summary>
 public class AVProMediaPlayerCtrl : DecoderBase
 {
-    public RenderHeads.Media.AVProVideo.MediaPlayer _mediaPlayer;
-    public void Open(string path) { }
-    public void Play() { }
-    public void Pause() { }
-    public void Stop() { }
+    public MediaPlayer _mediaPlayer = new MediaPlayer();
+    private Texture m_Frame;
+
+    public override void Open(string path)
+    {
+        _mediaPlayer.OpenVideoFromFile(path);
+    }
+
+    public void Play()
+    {
+        _mediaPlayer.Control.Play();
+    }
+
+    public void Pause()
+    {
+        _mediaPlayer.Control.Pause();
+    }
+
+    public void Stop()
+    {
+        _mediaPlayer.Control.Stop();
+    }
+
+    public override void Process()
+    {
+        Texture frame = _mediaPlayer.GetTexture();
+        if (frame && frame != m_Frame)
+        {
+            m_Frame = frame;
+            ShowFrame(frame);
+        }
+    }
+
+    public override void Deinit()
+    {
+        _mediaPlayer.CloseVideo();
+        m_Frame = null;
+    }
 }
 
 public class IjkMediaPlayerCtrl : DecoderBase
 {
 }
 
-public class USBDeviceStreamDecoder : DecoderBase
-{
-}
-
 public class RZDeviceStreamDecoder : DecoderBase
 {
+    public override DecoderManager.ENUMDECODERSTATE _DecoderState
+    {
+        get { return DecoderManager.ENUMDECODERSTATE.EDS_STREAM_FROM_DEVICE; }
+    }
 }
 
-public class RZVideoFileDecoder : DecoderBase
+public class RZVideoFileDecoder : AVProMediaPlayerCtrl
 {
 }
 
-public class RZPhotoDecoder : DecoderBase
+public class RZPhotoDecoder : PhotoDecoder
 {
 }

@@ -11,11 +11,9 @@ using HardwareInterface;
 public static class Extensions
 {
     // MeshItemBase.Show(bool): transform.SetActive(isShow) — Transform has no SetActive in Unity.
-    public static void SetActive(this Transform t, bool active) { }
+    public static void SetActive(this Transform t, bool active) { t.gameObject.SetActive(active); }
     // SGPC*PlayerView: path_str.IsNullOrEmpty()
     public static bool IsNullOrEmpty(this string s) => string.IsNullOrEmpty(s);
     // RZCaptureCenterView: mUpsideToggle.ChangeValuewithoutNotify(bool, OnToggleUpside)
     public static void ChangeValuewithoutNotify(this Toggle t, bool value, UnityAction<bool> onValueChanged) { }
-    // PanoBoard.ReSetUV: _MeshUVHelper.SetMeshUV(_TextureIndex, text, ref meshfilter) — MISSING MEMBER on src class MeshUVHelper.
-    public static bool SetMeshUV(this MeshUVHelper h, int cameraIndex, string encryptStr, ref MeshFilter meshFilter) => default;
 }

@@ -20,6 +20,7 @@ namespace HardwareInterface
         public bool RemoteExist() => default;
         public bool Transfering() => default;
         public void setLocation(string path) { }
+        public string getLocation() => default;
         public void setThumbLocal(string path) { }
         public string getThumbLocal() => default;
     }

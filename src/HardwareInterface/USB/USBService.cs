@@ -76,7 +76,7 @@ namespace HardwareInterface.USB
             DecoderManager tManager = MonoSingleton<DecoderManager>.Instance;
             DecoderBase tPauseSplash = null;
             // The slots passed as null (pause splash, raw stream decoder) are left out for USB.
-            DecoderBase tDeviceStreamDecoder = new USBDeviceStreamDecoder();
+            DecoderBase tDeviceStreamDecoder = new USBDeviceStreamRawDecoder();
             DecoderBase tHTTPStreamDecoder = new USBVideoFileDecoder();
             DecoderBase tPhotoDecoder = new USBPhotoDecoder();
             DecoderBase tDeviceStreamDecoderFromRaw = null;
