@@ -40,6 +40,7 @@ namespace Host
                 board.AddComponent<Renderer>();
                 board.AddComponent<PanoBoard>()._TextureIndex = i;
             }
+            boards.GetComponent<PanoBoardRenderMaterialManager>()._PanoBoards = boards.GetComponentsInChildrenAll<PanoBoard>();
 
             GameObject canvas = new GameObject("Canvas");
             canvas.AddComponent<CanvasScaler>().referenceResolution = new Vector2(1080, 1920);

@@ -12,8 +12,8 @@ namespace HardwareInterface
     public abstract class RemoteDeviceServiceBase : MonoBehaviour
     {
         public SettingPageConfig _MainSettingPageConfig;
-        public MeshItemBase.ShaderType[] _OverrideMaterialTypes;
-        public Material[] _OverrideMaterials;
+        public MeshItemBase.ShaderType[] _OverrideMaterialTypes = new MeshItemBase.ShaderType[0];
+        public Material[] _OverrideMaterials = new Material[0];
         protected bool _bFirstInit;
 
         public virtual void SetDefaultPortraitOrientation() { }
