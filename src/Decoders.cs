@@ -195,10 +195,6 @@ public class IjkMediaPlayerCtrl : DecoderBase
 
 public class RZDeviceStreamDecoder : DecoderBase
 {
-    public override DecoderManager.ENUMDECODERSTATE _DecoderState
-    {
-        get { return DecoderManager.ENUMDECODERSTATE.EDS_STREAM_FROM_DEVICE; }
-    }
 }
 
 public class RZVideoFileDecoder : AVProMediaPlayerCtrl

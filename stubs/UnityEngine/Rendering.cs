@@ -120,10 +120,10 @@ namespace UnityEngine
         public bool LoadImage(byte[] data)
         {
             ImageResult image = ImageResult.FromMemory(data, StbImageSharp.ColorComponents.RedGreenBlueAlpha);
+            byte[] d = image.Data;
             Resize(image.Width, image.Height);
             for (int i = 0; i < w * h; i++)
             {
-                byte[] d = image.Data;
                 pixels[(h - 1 - i / w) * w + i % w] = new Color(d[i * 4] / 255f, d[i * 4 + 1] / 255f, d[i * 4 + 2] / 255f, d[i * 4 + 3] / 255f);
             }
             return true;
