@@ -41,6 +41,7 @@ namespace Host
                 board.AddComponent<Renderer>();
                 board.AddComponent<PanoBoard>()._TextureIndex = i;
             }
+            boards.GetComponent<PanoBoardRenderMaterialManager>()._PanoBoards = boards.GetComponentsInChildrenAll<PanoBoard>();
 
             GameObject canvas = new GameObject("Canvas");
             canvas.AddComponent<CanvasScaler>().referenceResolution = new Vector2(1080, 1920);
@@ -135,6 +136,8 @@ namespace Host
 
             foreach (GameObject go in Engine.AllObjects().ToList()) WireAll(go);
             Engine.EndLoad();
+            HardwareInterfaceManager.Instance.Init();
+            HardwareInterfaceManager.Instance.OnUILoadComplete();
         }
 
         /// <summary>Finds an object by its path from a root ("Canvas/FileSystem"), or by name anywhere, active or not.</summary>
