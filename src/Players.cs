@@ -7,69 +7,196 @@ using UnityEngine.Events;
 using CoreFramework;
 using HardwareInterface;
 
-/// NAME NOT ATTESTED: type of PIPlayerController._ActivePlayerController / PIPhotoPlayerView._PhotoPlayerController base.
-public class PIBasePlayerController : UIController
+/// <summary>Plays the files of a list one at a time through a decoder of the DecoderManager.</summary>
+public abstract class PIBasePlayerController : UIController
 {
     public RawFile _CurFile;
     public List<RawFile> _Files;
     public int _CurrentIndex;
-    public void Stop() { }
-    public void PlayNext() { }
+    public RawFile.LocationFlags _LocationFlags;
+
+    public void InitAndPlay(List<RawFile> files, int startIndex, RawFile.LocationFlags loc)
+    {
+        _Files = files;
+        _CurrentIndex = startIndex;
+        _LocationFlags = loc;
+        _CurFile = files[startIndex];
+        Play(_CurFile);
+    }
+
+    public void PlayNext()
+    {
+        InitAndPlay(_Files, (_CurrentIndex + 1) % _Files.Count, _LocationFlags);
+    }
+
+    public virtual void Stop()
+    {
+        MonoSingleton<DecoderManager>.Instance.StopDecoder();
+    }
+
+    protected abstract void Play(RawFile file);
 }
 
 public class PIVideoPlayerController : PIBasePlayerController
 {
-    public RawFile.LocationFlags _LocationFlags;
-    public void DeInit() { }
-    public void InitAndPlay(List<RawFile> files, int startIndex, RawFile.LocationFlags loc) { }
-    public void Pause() { }
+    protected override void Play(RawFile file)
+    {
+        MonoSingleton<DecoderManager>.Instance.StartVideoFileDecoder(file);
+    }
+
+    public override void Stop()
+    {
+        Player().Stop();
+    }
+
+    public void Pause()
+    {
+        Player().Pause();
+    }
+
+    public void DeInit()
+    {
+        MonoSingleton<DecoderManager>.Instance.StopDecoder();
+    }
+
+    AVProMediaPlayerCtrl Player()
+    {
+        return (AVProMediaPlayerCtrl)MonoSingleton<DecoderManager>.Instance.GetCurrentDecoder();
+    }
 }
 
-/// NAME NOT ATTESTED: type of PIPhotoPlayerView._PhotoPlayerController.
-public class PIPhotoPlayerController : PIBasePlayerController { }
+public class PIPhotoPlayerController : PIBasePlayerController
+{
+    protected override void Play(RawFile file)
+    {
+        MonoSingleton<DecoderManager>.Instance.StartPhotoDecoder(file);
+    }
+}
 
+/// <summary>The player screen's controller: opens the tapped file with the video or the photo controller.</summary>
 public class PIPlayerController : UIController
 {
+    public PIVideoPlayerController _VideoPlayerController;
+    public PIPhotoPlayerController _PhotoPlayerController;
     public PIBasePlayerController _ActivePlayerController;
-    public void ShareCurFile() { }
+
+    protected override void Awake()
+    {
+        Message.AddListener<C2C_Show_Player>(OnShowPlayer);
+    }
+
+    protected override void OnDestroy()
+    {
+        Message.RemoveListener<C2C_Show_Player>(OnShowPlayer);
+    }
+
+    void OnShowPlayer(C2C_Show_Player msg)
+    {
+        RawFile file = msg._Files[msg._StartIndex];
+        bool isVideo = file.getFileType() == RawFile.FileType.TYPE_VIDEO;
+        _ActivePlayerController = isVideo ? (PIBasePlayerController)_VideoPlayerController : _PhotoPlayerController;
+        ViewInstance<PIVideoPlayerView>().gameObject.SetActive(isVideo);
+        ViewInstance<PIPhotoPlayerView>().gameObject.SetActive(!isVideo);
+        _ActivePlayerController.InitAndPlay(msg._Files, msg._StartIndex, msg._Loc);
+        ViewInstance<PIPlayerView>().UpdateUI(msg._Files, file, msg._Loc);
+    }
+
+    public void ShareCurFile()
+    {
+        MonoSingleton<PIShareManager>.Instance.Share(_ActivePlayerController._CurFile, true);
+    }
 }
 
-public class PIPlayerView : UIView
+/// <summary>The player screen: top bar with back, title, share and the upside/gravity toggles, previous/next clip.</summary>
+public abstract class PIPlayerView : UIView
 {
     public Button mBackBtn;
     public RectTransform mTopBar;
+    public Text mTitle;
+    public Button mShareBtn;
     public Toggle mGravityToggle;
     public Toggle mUpsideToggle;
     public Button mPreBtn;
     public Button mNextBtn;
     protected Vector3 mMouseButtonDownPos;
 
-    public virtual void UpdateUI(List<RawFile> listFile, RawFile file, RawFile.LocationFlags location) { }
-    protected virtual void OnChangeVRMode(C2C_Change_VRMode msg) { }
-    protected virtual void OnToggleUpside(bool isOn) { }
-    protected virtual void OnToggleGravity(bool isOn) { }
-    protected virtual void UpdateTopToggle() { }
-    protected virtual void OnShare() { }
-    protected virtual void SetTitle(string text) { }
-    protected virtual void OnPreBtn() { }
-    protected virtual void OnNextBtn() { }
-    public virtual void OnBack() { }
-    public virtual void Update() { }
-    protected RawFile GetCurrentFile() => default;
-    protected void UpdateDownloadProgress() { }
-}
+    protected override void OnEnable()
+    {
+        mShareBtn.onClick.AddListener(OnShare);
+        mPreBtn.onClick.AddListener(OnPreBtn);
+        mNextBtn.onClick.AddListener(OnNextBtn);
+        mUpsideToggle.onValueChanged.AddListener(OnToggleUpside);
+        mGravityToggle.onValueChanged.AddListener(OnToggleGravity);
+        Message.AddListener<C2C_Change_VRMode>(OnChangeVRMode);
+        MonoSingleton<AppMain>.Instance.PushOnBack(OnBack);
+        UpdateTopToggle();
+    }
 
-public class USBPlayerView : PIPlayerView
-{
-    public bool mIsPortrit;
+    protected override void OnDisable()
+    {
+        mShareBtn.onClick.RemoveListener(OnShare);
+        mPreBtn.onClick.RemoveListener(OnPreBtn);
+        mNextBtn.onClick.RemoveListener(OnNextBtn);
+        mUpsideToggle.onValueChanged.RemoveListener(OnToggleUpside);
+        mGravityToggle.onValueChanged.RemoveListener(OnToggleGravity);
+        Message.RemoveListener<C2C_Change_VRMode>(OnChangeVRMode);
+        MonoSingleton<AppMain>.Instance.PopOnBack();
+    }
+
+    public virtual void UpdateUI(List<RawFile> listFile, RawFile file, RawFile.LocationFlags location)
+    {
+        SetTitle(file.getName());
+    }
+
+    protected virtual void OnChangeVRMode(C2C_Change_VRMode msg)
+    {
+        UpdateTopToggle();
+    }
+
+    protected virtual void OnShare()
+    {
+        GetComponentInChildren<USBShareView>(true).Show();
+    }
+
+    protected virtual void SetTitle(string text)
+    {
+        mTitle.text = text;
+    }
+
+    protected RawFile GetCurrentFile()
+    {
+        return ControllerInstance<PIPlayerController>()._ActivePlayerController._CurFile;
+    }
+
+    protected void UpdateDownloadProgress()
+    {
+    }
+
+    protected abstract void OnToggleUpside(bool isOn);
+    protected abstract void OnToggleGravity(bool isOn);
+    protected abstract void UpdateTopToggle();
+    protected abstract void OnPreBtn();
+    protected abstract void OnNextBtn();
+    public abstract void OnBack();
+    public abstract void Update();
 }
 
 public class PIVideoPlayerView : UIView
 {
-    public PIVideoPlayerController _VideoPlayerController;
+    protected PIVideoPlayerController _VideoPlayerController;
+
+    protected override void Awake()
+    {
+        _VideoPlayerController = ControllerInstance<PIVideoPlayerController>();
+    }
 }
 
 public class PIPhotoPlayerView : UIView
 {
-    public PIPhotoPlayerController _PhotoPlayerController;
+    protected PIPhotoPlayerController _PhotoPlayerController;
+
+    protected override void Awake()
+    {
+        _PhotoPlayerController = ControllerInstance<PIPhotoPlayerController>();
+    }
 }

@@ -20,7 +20,7 @@ public class USBShareView : UIView {
 	public GameObject	AutoChoosePanel;
 	CrudeElapsedTimer mRecordingTimer;
 	private PIPlayerController mPlayerController;
-	private USBPlayerView mPlayerView;
+	private SGPCPlayerView mPlayerView;
 	private bool mHasnotReccord = true;
 
 
@@ -28,7 +28,7 @@ public class USBShareView : UIView {
 	{
 		base.Awake();
 		mPlayerController = gameObject.GetComponentInParent<PIPlayerController>();
-		mPlayerView = gameObject.GetComponentInParent<USBPlayerView>();
+		mPlayerView = gameObject.GetComponentInParent<SGPCPlayerView>();
 	}
 
 	protected void Update()

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 
 namespace HardwareInterface
@@ -8,6 +9,11 @@ namespace HardwareInterface
     /// <summary>SGPC (PC player) helper that copies a file out.</summary>
     public class SgpcMsg : MonoSingleton<SgpcMsg>
     {
-        public IEnumerator ShareToAbroad11(RawFile file, string destDir) => default;
+        public IEnumerator ShareToAbroad11(RawFile file, string destDir)
+        {
+            File.Copy(file.getLocation(), Path.Combine(destDir, file.getName()), true);
+            Debug.Log("copied " + file.getName() + " to " + destDir);
+            yield break;
+        }
     }
 }

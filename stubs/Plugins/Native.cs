@@ -1,4 +1,4 @@
-// Stand-in for the native plugins the app calls: the licence check (UNJni), the desktop folder dialog (PiMessage), the YJ file info library (GetStandardInfo).
+// Stand-in for the native plugins the app calls: the licence check (UNJni), the YJ file info library (GetStandardInfo).
 using System;
 
 public static class UNJni
@@ -10,9 +10,4 @@ public static class GetStandardInfo
 {
     public static string ParseYJPhoto(string filePathName) { return null; }
     public static string ParseYJVideo(string filePathName) { return null; }
-}
-
-public static class PiMessage
-{
-    public static IntPtr OpenSelectDirectoryDialog(byte[] filter) { return IntPtr.Zero; }
 }
