@@ -73,32 +73,44 @@ public class PIPhotoPlayerController : PIBasePlayerController
     }
 }
 
-/// <summary>The player screen's controller: opens the tapped file with the video or the photo controller.</summary>
+/// <summary>The player screen's controller: opens the tapped file with the video or the photo controller, closes on the way back to the files.</summary>
 public class PIPlayerController : UIController
 {
-    public PIVideoPlayerController _VideoPlayerController;
-    public PIPhotoPlayerController _PhotoPlayerController;
     public PIBasePlayerController _ActivePlayerController;
 
     protected override void Awake()
     {
         Message.AddListener<C2C_Show_Player>(OnShowPlayer);
+        Message.AddListener<V2V_Show_FileSystem>(OnShowFileSystem);
     }
 
     protected override void OnDestroy()
     {
         Message.RemoveListener<C2C_Show_Player>(OnShowPlayer);
+        Message.RemoveListener<V2V_Show_FileSystem>(OnShowFileSystem);
     }
 
     void OnShowPlayer(C2C_Show_Player msg)
     {
         RawFile file = msg._Files[msg._StartIndex];
-        bool isVideo = file.getFileType() == RawFile.FileType.TYPE_VIDEO;
-        _ActivePlayerController = isVideo ? (PIBasePlayerController)_VideoPlayerController : _PhotoPlayerController;
+        bool isVideo = file.getType() == RawFile.FileType.TYPE_VIDEO;
+        if (isVideo)
+            _ActivePlayerController = GetComponentInChildren<PIVideoPlayerController>(true);
+        else
+            _ActivePlayerController = GetComponentInChildren<PIPhotoPlayerController>(true);
+        ViewInstance<PIPlayerView>().Show();
         ViewInstance<PIVideoPlayerView>().gameObject.SetActive(isVideo);
         ViewInstance<PIPhotoPlayerView>().gameObject.SetActive(!isVideo);
         _ActivePlayerController.InitAndPlay(msg._Files, msg._StartIndex, msg._Loc);
         ViewInstance<PIPlayerView>().UpdateUI(msg._Files, file, msg._Loc);
+    }
+
+    void OnShowFileSystem(V2V_Show_FileSystem msg)
+    {
+        ViewInstance<PIPlayerView>().Hide();
+        ViewInstance<PIVideoPlayerView>().Hide();
+        ViewInstance<PIPhotoPlayerView>().Hide();
+        MonoSingleton<DecoderManager>.Instance.StopDecoder();
     }
 
     public void ShareCurFile()
