@@ -22,11 +22,19 @@ public abstract class PIBasePlayerController : UIController
         _LocationFlags = loc;
         _CurFile = files[startIndex];
         Play(_CurFile);
+        ViewInstance<PIPlayerView>().UpdateUI(files, _CurFile, loc);
     }
 
+    /// <summary>The next file of the list that is of the current file's type, from the start after the last.</summary>
     public void PlayNext()
     {
-        InitAndPlay(_Files, (_CurrentIndex + 1) % _Files.Count, _LocationFlags);
+        int next = _CurrentIndex;
+        do
+        {
+            next = (next + 1) % _Files.Count;
+        }
+        while (_Files[next].getType() != _CurFile.getType());
+        InitAndPlay(_Files, next, _LocationFlags);
     }
 
     public virtual void Stop()
@@ -102,7 +110,6 @@ public class PIPlayerController : UIController
         ViewInstance<PIVideoPlayerView>().gameObject.SetActive(isVideo);
         ViewInstance<PIPhotoPlayerView>().gameObject.SetActive(!isVideo);
         _ActivePlayerController.InitAndPlay(msg._Files, msg._StartIndex, msg._Loc);
-        ViewInstance<PIPlayerView>().UpdateUI(msg._Files, file, msg._Loc);
     }
 
     void OnShowFileSystem(V2V_Show_FileSystem msg)

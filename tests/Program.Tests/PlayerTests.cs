@@ -12,7 +12,7 @@ using Xunit;
 public class PlayerTests
 {
     const string Old = "2024_01_05_13_07_09.mp4", New = "2024_01_06_09_30_00.mp4", Photo = "2024_01_06_10_00_00.jpg";
-    const string View = "Canvas/Player/PlayerView/";
+    const string Player = "Canvas/Player/PlayerView", View = Player + "/";
     string media;
 
     string Start(string dataDir = null)
@@ -20,7 +20,8 @@ public class PlayerTests
         dataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "program-tests", Path.GetRandomFileName());
         media = Path.Combine(dataDir, "main", "media");
         Directory.CreateDirectory(media);
-        foreach (string name in new[] { Old, New, Photo }) File.WriteAllText(Path.Combine(media, name), name);
+        foreach (string name in new[] { Old, New }) File.WriteAllText(Path.Combine(media, name), name);
+        File.WriteAllBytes(Path.Combine(media, Photo), new Texture2D(4, 2, TextureFormat.RGBA32, false).EncodeToJPG());
         SceneBuilder.Build("usb", dataDir);
         Engine.Step();
         Commands.Run("click Canvas/SwitchBar/Tab1");
@@ -44,7 +45,7 @@ public class PlayerTests
         Start();
         Commands.Run("click " + Old);
         Assert.Equal(Path.Combine(media, Old), Decoder()._mediaPlayer.m_VideoPath);
-        Assert.True(Active(View) && Active("Canvas/Player/VideoPlayer") && !Active("Canvas/FileSystem"));
+        Assert.True(Active(Player) && Active("Canvas/Player/VideoPlayer") && !Active("Canvas/FileSystem"));
         Assert.Equal(Old, Get<Text>(View + "mTitle").text);
 
         Open(Photo);
@@ -108,7 +109,7 @@ public class PlayerTests
 
         Engine.RunFor(2.1f);
         Commands.Run("back");
-        Assert.True(Active("Canvas/FileSystem") && !Active(View));
+        Assert.True(Active("Canvas/FileSystem") && !Active(Player));
         Assert.Null(MonoSingleton<DecoderManager>.Instance.GetCurrentDecoder());
     }
 
