@@ -152,6 +152,9 @@ public class PlayerTests
         Assert.Equal(0.3f, Get<Slider>(View + "ShareView/autoVideoProgressSlider").value, 1);
         Commands.Run("click " + View + "ShareView/autoStopBtn");
         Assert.True(Active(View + "ShareView/autoShareBtn"));
+        Commands.Run("click " + View + "ShareView/autoRedoBtn");
+        Engine.RunFor(10.1f);
+        Assert.True(Active(View + "ShareView/autoStartBtn") && !Active(View + "ShareView/autoStopBtn"));
         Commands.Run("click " + View + "ShareView/autoShareBtn");
         Commands.Run("click PIShareManager/SharePanel/FACEBOOK");
         ShareSDK.Shared tour = ShareSDK.Records.Last();
