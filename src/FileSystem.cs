@@ -70,7 +70,7 @@ public class PIFileSystemController : UIController
 /// <summary>Rows grouped under one object per day (named and titled with the day); each row is named after its file.</summary>
 public class PIFileListView : UIView
 {
-    public PIFileItemView mItemPrefab;
+    public GameObject mItemPrefab;
     List<PIFileItemView> mItemViews = new List<PIFileItemView>();
     EFileOperationType mOperationType;
 
@@ -84,7 +84,7 @@ public class PIFileListView : UIView
             group.AddComponent<Text>().text = day.Key;
             foreach (RawFile file in day.Value)
             {
-                PIFileItemView item = Instantiate(mItemPrefab);
+                PIFileItemView item = Instantiate(mItemPrefab).GetComponent<PIFileItemView>();
                 item.gameObject.name = file.getName();
                 item.transform.SetParent(group.transform, false);
                 item.UpdateView(mOperationType, file);
@@ -156,7 +156,7 @@ public class PIFileListView : UIView
     }
 }
 
-/// <summary>One file row; a tap on the row's button hands its file to the file screen's controller.</summary>
+/// <summary>One file row; a tap (OnClick) hands its file to the file screen's controller.</summary>
 public class PIFileItemView : UIView
 {
     protected RawFile mFile;
@@ -168,12 +168,7 @@ public class PIFileItemView : UIView
     public Button mDownLoadButton;
     public Slider mProgress;
 
-    protected override void Awake()
-    {
-        GetComponent<Button>().onClick.AddListener(OnClick);
-    }
-
-    void OnClick()
+    public void OnClick()
     {
         ControllerInstance<PIFileSystemController>().DoFileItemOperation(mFile);
     }

@@ -128,6 +128,7 @@ namespace Host
             Add<PIShareManager>("PIShareManager");
 
             foreach (GameObject go in Engine.AllObjects().ToList()) WireAll(go);
+            files.GetComponentInChildren<PIFileListView>(true).mItemPrefab = rz ? Prefab<PIFileItemView>("FileItem") : Prefab<USBFileItemView>("FileItem");
             Engine.EndLoad();
         }
 
