@@ -180,7 +180,11 @@ public class PIFileItemView : UIView
             mFile = file;
         }
         mOperationType = operationtype;
-        mDesc.text = mFile.getName();
+        mDesc.text = string.Format("{0:HH:mm} {1}", mFile.getCreateTime(), HardwareInterfaceManager.getFileSizeInByte2M(mFile.getSize()));
+        mDownloadImage.gameObject.SetActive(mFile.Transfering());
+        mDownLoadButton.gameObject.SetActive(!mFile.LocalExist() && mFile.RemoteExist());
+        mProgress.gameObject.SetActive(mFile.Transfering());
+        mProgress.value = progress;
         mSelectToggle.gameObject.SetActive(operationtype == EFileOperationType.FOT_DEL);
         mSelectToggle.isOn = false;
     }

@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using CoreFramework;
+using HardwareInterface;
+using Host;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class FileScreenTests
+{
+    const string Rows = "Canvas/FileSystem/FileList/mFileListView/";
+    const string Edit = "Canvas/FileSystem/FileEdit/";
+    const string Day5 = Rows + "2024-01-05/2024_01_05_13_07_09.mp4";
+    const string Day6 = Rows + "2024-01-06/2024_01_06_08_30_00_75.mp4";
+    string data, media;
+
+    /// <summary>Two days, three files, and a name no service parses; then the file tab.</summary>
+    void Open(string flavour)
+    {
+        data = Path.Combine(Path.GetTempPath(), "files-" + Guid.NewGuid().ToString("N"));
+        media = Path.Combine(data, "main", "media");
+        Directory.CreateDirectory(media);
+        File.WriteAllBytes(Path.Combine(media, "2024_01_05_13_07_09.mp4"), new byte[3 << 20]);
+        File.WriteAllBytes(Path.Combine(media, "2024_01_06_08_30_00_75.mp4"), new byte[1 << 20]);
+        File.WriteAllBytes(Path.Combine(media, "2024_01_06_09_05_00.jpg"), new byte[2000]);
+        File.WriteAllBytes(Path.Combine(media, "clip.mp4"), new byte[1000]);
+        SceneBuilder.Build(flavour, data);
+        Commands.Run("click Canvas/SwitchBar/Tab1");
+        Engine.Step();
+    }
+
+    static string Text(string path) { return SceneBuilder.Find(path).GetComponent<Text>().text; }
+    static bool Active(string path) { GameObject go = SceneBuilder.Find(path); return go != null && go.activeInHierarchy; }
+    static PIFileListView List() { return SceneBuilder.Find(Rows.TrimEnd('/')).GetComponent<PIFileListView>(); }
+    static void Click(string path) { Assert.Equal("", Commands.Run("click " + path)); }
+
+    static string[] Days()
+    {
+        return SceneBuilder.Find(Rows.TrimEnd('/')).transform.Cast<Transform>().Select(t => t.gameObject.name).ToArray();
+    }
+
+    [Fact]
+    public void UsbListsVideosByDayNewestFirst()
+    {
+        Open("usb");
+        Assert.Equal(new[] { "2024-01-06", "2024-01-05", "0001-01-01" }, Days());
+        Assert.Equal("08:31", Text(Day6 + "/mFileTime"));
+        Assert.Equal(HardwareInterfaceManager.getFileSizeInByte2M(3 << 20), Text(Day5 + "/mDesc"));
+        Assert.True(Active(Rows + "0001-01-01/clip.mp4"));
+        Assert.Null(SceneBuilder.Find(Rows + "2024-01-06/2024_01_06_09_05_00.jpg"));
+        RawFile file = MonoSingleton<HardwareInterfaceManager>.Instance.GetLocalDeviceService()
+            .GetFiles(RawFile.LocationFlags.Local, RawFile.FileType.TYPE_VIDEO)[0];
+        Assert.Equal(Path.Combine(data, "main", "thumb", "2024_01_06_08_30_00.jpg"), file.getThumbLocal());
+    }
+
+    [Fact]
+    public void TapOutsideEditModeOpensThePlayerAtTheTappedFile()
+    {
+        foreach (string flavour in new[] { "usb", "rz" })
+        {
+            Open(flavour);
+            C2C_Show_Player shown = null;
+            Message.AddListener<C2C_Show_Player>(m => shown = m);
+            Click(Day5);
+            Assert.Equal(flavour == "usb"
+                    ? new[] { "2024_01_06_08_30_00_75.mp4", "2024_01_05_13_07_09.mp4", "clip.mp4" }
+                    : new[] { "2024_01_06_09_05_00.jpg", "2024_01_06_08_30_00_75.mp4", "2024_01_05_13_07_09.mp4", "clip.mp4" },
+                shown._Files.Select(f => f.getName()));
+            Assert.Equal(flavour == "usb" ? 1 : 2, shown._StartIndex);
+            Assert.Equal(RawFile.LocationFlags.Local, shown._Loc);
+        }
+    }
+
+    [Fact]
+    public void SelectAllThenShareOpensThePanelWithTheFirstFile()
+    {
+        Open("usb");
+        Click("Canvas/FileSystem/mToggleFileEdit");
+        Assert.True(Active(Edit + "_DeleteBtn"));
+        Click(Edit + "_SelectBtn");
+        Assert.True(SceneBuilder.Find(Day5 + "/mSelectToggle").GetComponent<Toggle>().isOn);
+        Click(Edit + "_ShareBtn");
+        Assert.False(Active(Edit + "_DeleteBtn"));
+        Assert.False(SceneBuilder.Find("Canvas/FileSystem/mToggleFileEdit").GetComponent<Toggle>().isOn);
+        Assert.True(MonoSingleton<PIShareManager>.Instance.IsShow());
+        Assert.Equal(new[] { "WEIXIN", "WEIXIN_CIRCLE", "FACEBOOK" },
+            SceneBuilder.Find("PIShareManager/SharePanel").transform.Cast<Transform>().Select(t => t.gameObject.name));
+        Click("PIShareManager/SharePanel/FACEBOOK");
+        Assert.False(MonoSingleton<PIShareManager>.Instance.IsShow());
+        ShareSDK.Shared shared = Assert.Single(ShareSDK.Records);
+        Assert.Equal("FACEBOOK", shared.Platform);
+        Assert.Equal(Path.Combine(media, "2024_01_06_08_30_00_75.mp4"), shared.FilePath);
+        Assert.True(shared.IsPano);
+    }
+
+    [Fact]
+    public void CancelLeavesEditModeAndTapsOpenThePlayerAgain()
+    {
+        Open("usb");
+        Click("Canvas/FileSystem/mToggleFileEdit");
+        Click(Day5);
+        Assert.True(SceneBuilder.Find(Day5 + "/mSelectToggle").GetComponent<Toggle>().isOn);
+        Click(Edit + "_CancelBtn");
+        Assert.False(Active(Edit + "_CancelBtn"));
+        Assert.False(Active(Day5 + "/mSelectToggle"));
+        Assert.True(Active("Canvas/SwitchBar"));
+        C2C_Show_Player shown = null;
+        Message.AddListener<C2C_Show_Player>(m => shown = m);
+        Click(Day5);
+        Assert.NotNull(shown);
+    }
+
+    [Fact]
+    public void SelectionIsFilteredByLocationAndTypeAndRowsAreFoundByName()
+    {
+        Open("rz");
+        Click("Canvas/FileSystem/mToggleFileEdit");
+        Click(Edit + "_SelectBtn");
+        File.Delete(Path.Combine(media, "clip.mp4"));
+        PIFileListView list = List();
+        Assert.Equal(new[] { "2024_01_06_09_05_00.jpg", "2024_01_06_08_30_00_75.mp4", "2024_01_05_13_07_09.mp4" },
+            list.GetSelectFiles(RawFile.LocationFlags.Local, RawFile.FileType.TYPE_FILE).Select(f => f.getName()));
+        Assert.Equal(new[] { "2024_01_06_09_05_00.jpg" },
+            list.GetSelectFiles(RawFile.LocationFlags.Local, RawFile.FileType.TYPE_PHOTO).Select(f => f.getName()));
+
+        PIFileItemView row = list.GetItemView("2024_01_05_13_07_09.mp4");
+        Assert.Same(SceneBuilder.Find(Day5).GetComponent<PIFileItemView>(), row);
+        Assert.Null(list.GetItemView("2024_01_05_13_07_09"));
+        bool empty = true;
+        Message.AddListener<V2V_FileList_Empty>(m => empty = m._b);
+        list.DeleteUpdateView(row.GetFile());
+        Engine.Step();
+        Assert.Equal(new[] { "2024-01-06", "0001-01-01" }, Days());
+        Assert.False(empty);
+    }
+
+    [Fact]
+    public void CreateTimeCarriesPartsPastTheirRange()
+    {
+        RawFile file = new RawFile("a.mp4");
+        file.setCreateTime(2024, 1, 31, 25, 61, 75);
+        Assert.Equal(new DateTime(2024, 2, 1, 2, 2, 15), file.getCreateTime());
+    }
+}
