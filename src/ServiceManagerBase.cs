@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>Base of the objects that run a device service's transport.</summary>
-public class ServiceManagerBase : MonoBehaviour
+public abstract class ServiceManagerBase : MonoBehaviour
 {
-    public virtual void InitService() { }
-    public virtual void DeInitService() { }
+    public abstract void InitService();
+    public abstract void DeInitService();
 }

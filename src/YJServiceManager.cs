@@ -16,7 +16,7 @@ public class YJServiceManager : ServiceManagerBase
 {
     #region 全局变量
     private static HardwareInterface.YJ.YJService mYJService;
-    private static string serverIP = "192.168.0.1";
+    private static string serverIP = Singleton<AppInfoConfig>.Instance.GetValueByKey("YJ_CAMERA_IP");
     private static int serverPort = 8889;
     private static int clientPort = 12345;
 
@@ -271,7 +271,7 @@ public class YJServiceManager : ServiceManagerBase
     {
         StartCoroutine(GetUVParams(getURL));
     }
-    string getURL = "http://192.168.0.1/mmc/ut_calibration.data";
+    string getURL = "http://" + serverIP + "/mmc/ut_calibration.data";
     IEnumerator GetUVParams(string url, bool isSaveTolocal = true)
     {
         using (UnityWebRequest www = UnityWebRequest.Get(url))

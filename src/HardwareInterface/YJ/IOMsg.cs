@@ -1,3 +1,6 @@
+using System;
+using System.Text;
+
 namespace HardwareInterface.YJ
 {
     public enum IOTYPE
@@ -33,12 +36,48 @@ namespace HardwareInterface.YJ
         MAX,
     }
 
+    /// <summary>
+    /// A camera message in its text form: the type's name, then the payload. Pushed reports carry
+    /// no type name and are typed by the keys they hold; their payload is the text after the key.
+    /// </summary>
     public class IOMsg
     {
         public IOTYPE IOType;
-        public static IOMsg CreateRspMsg(byte[] data) => default;
-        public static IOMsg CreateRspMsg(IOTYPE type, byte[] data) => default;
-        public static IOMsg CreateReqMsg(IOTYPE type, object[] inputparams) => default;
-        public string Format() => default;
+        public string Data = "";
+
+        static readonly string[] ReportKeys = { "filelist", "status.camera.capacity", "status.camera.working", "current.mode:Photo", "current.mode:Video" };
+        static readonly IOTYPE[] ReportTypes = { IOTYPE.RSP_GET_FILE_LIST, IOTYPE.RSP_CHECK_TF_CARD, IOTYPE.RSP_RECORD_STATUS, IOTYPE.RSP_SET_PHOTO_MODE, IOTYPE.RSP_SET_VIDEO_MODE };
+
+        public static IOMsg CreateRspMsg(byte[] data)
+        {
+            string text = Text(data);
+            int space = text.IndexOf(' ');
+            IOTYPE type;
+            if (Enum.TryParse(space < 0 ? text : text.Substring(0, space), out type))
+                return new IOMsg { IOType = type, Data = space < 0 ? "" : text.Substring(space + 1) };
+            int i = Array.FindIndex(ReportKeys, k => text.Contains(k));
+            return CreateRspMsg(i < 0 ? IOTYPE.NONE : ReportTypes[i], data);
+        }
+
+        public static IOMsg CreateRspMsg(IOTYPE type, byte[] data)
+        {
+            string text = Text(data);
+            return new IOMsg { IOType = type, Data = text.Substring(text.IndexOf(':') + 1) };
+        }
+
+        public static IOMsg CreateReqMsg(IOTYPE type, object[] inputparams)
+        {
+            return new IOMsg { IOType = type, Data = string.Join(" ", inputparams) };
+        }
+
+        public string Format()
+        {
+            return Data.Length == 0 ? IOType.ToString() : IOType + " " + Data;
+        }
+
+        static string Text(byte[] data)
+        {
+            return Encoding.ASCII.GetString(data).Trim('\0', ' ', '\r', '\n');
+        }
     }
 }
