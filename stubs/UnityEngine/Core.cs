@@ -352,6 +352,12 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
         public static readonly List<string> Logs = new List<string>();
+
+        // As in Unity, an exception left unhandled on another thread is printed and the app goes on (kept out of Logs: it may land in a later scene).
+        static Engine()
+        {
+            System.Runtime.ExceptionServices.ExceptionHandling.SetUnhandledExceptionHandler(e => { Console.WriteLine("Exception on a worker thread: " + e); return true; });
+        }
         public static bool QuitRequested { get; set; }
         public static int FrameCount { get; private set; }
         public static IReadOnlyList<GameObject> Roots { get { return roots; } }
