@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using CoreFramework;
 using HardwareInterface;
 using HardwareInterface.YJ;
 using Host;
@@ -11,7 +13,6 @@ using Xunit;
 public class YJTests : IDisposable
 {
     YJCamera camera;
-    readonly string calibration = Path.Combine(HostTests.NewDataDir(), "ut_calibration.data");
 
     public YJTests()
     {
@@ -52,7 +53,7 @@ public class YJTests : IDisposable
 
     void Connect()
     {
-        camera = new YJCamera(calibration);
+        camera = new YJCamera(null);
         Hub.GetRemoteDeviceService().GetCmd<RSP_SEARCH_DEVICE_CMD>().ProcessRsp(new IOMsg());
         Engine.Step();
         Assert.True(Hub.IsOnline());
@@ -63,30 +64,43 @@ public class YJTests : IDisposable
         lock (camera.Requests) return camera.Requests.Count(r => r == request);
     }
 
+    static List<ENUM_COMMAND_DEF> Dispatched()
+    {
+        List<ENUM_COMMAND_DEF> cmds = new List<ENUM_COMMAND_DEF>();
+        Message.AddListener<CmdBase>(c => cmds.Add(c._Cmd));
+        return cmds;
+    }
+
     [Fact]
     public void J16_CommandGoesOutAsTextAndTheAnswerIsDispatched()
     {
         Connect();
+        List<ENUM_COMMAND_DEF> dispatched = Dispatched();
         Hub.Req_Command(ENUM_COMMAND_DEF.REQ_SET_PHOTO_QUALITY, 2);
-        Until(() => Logged("Client Socket Recive: RSP_SET_PHOTO_QUALITY 2"));
+        Until(() => dispatched.Count > 0);
         Assert.Equal(1, Sent("REQ_SET_PHOTO_QUALITY 2"));
-        Assert.Equal("2", Hub.GetConnectDevice().GetValueByCmd<string>(ENUM_COMMAND_DEF.REQ_SET_PHOTO_QUALITY, 0));
+        Assert.True(Logged("Client Socket Recive: RSP_SET_PHOTO_QUALITY 2"));
+        Assert.Equal(new[] { ENUM_COMMAND_DEF.RSP_SET_PHOTO_QUALITY }, dispatched);
     }
 
     [Fact]
-    public void J17_ReportsStoreModeAndRecordStatusAndAreAcknowledged()
+    public void J17_ReportsStoreModeAndRecordStatusAreDispatchedAndAcknowledged()
     {
         Connect();
         ConnectDevice device = Hub.GetConnectDevice();
+        List<ENUM_COMMAND_DEF> dispatched = Dispatched();
         Assert.Equal("kendie", camera.Push("current.mode:Video"));
-        Until(() => device.GetValueByCmd<int>(ENUM_COMMAND_DEF.REQ_SET_VIDEO_MODE, 0) == 1);
+        Until(() => dispatched.Count == 1);
+        Assert.Equal(1, device.GetValueByCmd<int>(ENUM_COMMAND_DEF.REQ_SET_VIDEO_MODE, 0));
         Assert.Equal(0, device.GetValueByCmd<int>(ENUM_COMMAND_DEF.REQ_SET_PHOTO_MODE, 0));
 
         Assert.Equal("kendie", camera.Push("status.camera.working:On"));
-        Until(() => device.GetValueByCmd<int>(ENUM_COMMAND_DEF.REQ_RECORD_STATUS, 0) == 1);
+        Until(() => dispatched.Count == 3);
+        Assert.Equal(1, device.GetValueByCmd<int>(ENUM_COMMAND_DEF.REQ_RECORD_STATUS, 0));
 
         Assert.Equal("kendie", camera.Push("filelist:2024_0105_130709.mp4"));
-        Until(() => Logged("Server Socket Recive: filelist"));
+        Until(() => dispatched.Count == 4);
+        Assert.Equal(new[] { ENUM_COMMAND_DEF.RSP_SET_VIDEO_MODE, ENUM_COMMAND_DEF.RSP_RECORD_STATUS, ENUM_COMMAND_DEF.RSP_RECORD_STATUS, ENUM_COMMAND_DEF.RSP_GET_FILE_LIST }, dispatched);
     }
 
     [Fact]
@@ -116,15 +130,20 @@ public class YJTests : IDisposable
     [Fact]
     public void J20_CalibrationIsFetchedStrippedAndAppliedOnlyWithTheMarker()
     {
+        string calibration = Path.Combine(HostTests.NewDataDir(), "ut_calibration.data");
         camera = new YJCamera(calibration);
         YJServiceManager manager = UnityEngine.Object.FindObjectOfType<YJServiceManager>();
+        Func<Mesh[]> meshes = () => MonoSingleton<PanoBoardRenderMaterialManager>.Instance._PanoBoards.Select(b => b.GetComponent<MeshFilter>().mesh).ToArray();
+        Mesh[] before = meshes();
         File.WriteAllText(calibration, "no marker\r\n");
         manager.GetUVAndSave();
         Until(() => Logged("参数错误"));
+        Assert.Equal(before, meshes());
 
         File.WriteAllText(calibration, "\r\n\r\n0.5 PIPIPIPI 0.25\r\n");
         manager.GetUVAndSave();
-        Until(() => Logged("Strip End CR"));
+        Until(() => meshes().All(m => m != null && !before.Contains(m)));
+        Assert.True(Logged("Strip Head CR") && Logged("Strip End CR"));
     }
 
     [Fact]
