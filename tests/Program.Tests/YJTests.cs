@@ -34,13 +34,13 @@ public class YJTests : IDisposable
         lock (Engine.Logs) return Engine.Logs.Any(l => l.Contains(text));
     }
 
-    // Frames of 1/30 s game time, a few ms of real time each: the camera answers within a frame or two.
+    // Frames of 1/30 s game time, 10 ms of real time each: the app's 1 s command timeout leaves the camera 300 ms.
     static void Until(Func<bool> done, float seconds = 10)
     {
         for (float t = 0; t < seconds && !done(); t += 1f / 30)
         {
             Engine.Step(1f / 30);
-            Thread.Sleep(3);
+            Thread.Sleep(10);
         }
         Assert.True(done());
     }
