@@ -11,7 +11,6 @@ namespace HardwareInterface
     public class LocalDeviceService
     {
         List<RawFile> mFiles = new List<RawFile>();
-        ConnectDevice mConnectDevice;
 
         /// <summary>A name the active service cannot parse keeps no create time and is still listed.</summary>
         public void CheckLocalFiles()
@@ -80,17 +79,12 @@ namespace HardwareInterface
 
         public void SetConnectDevice(string name, string address, string extra)
         {
-            SetConnectDevice(new ConnectDevice());
+            SetConnectDevice(new ConnectDevice { _Name = name });
         }
 
         public void SetConnectDevice(ConnectDevice device)
         {
-            mConnectDevice = device;
-        }
-
-        public ConnectDevice GetConnectDevice()
-        {
-            return mConnectDevice;
+            HardwareInterfaceManager.Instance.SetConnectDevice(device);
         }
 
         public string GetThumbPath(string fileName)
