@@ -20,7 +20,7 @@ public class FileScreenTests
     /// <summary>Two days, three files, and a name no service parses; then the file tab.</summary>
     void Open(string flavour)
     {
-        data = Path.Combine(Path.GetTempPath(), "files-" + Guid.NewGuid().ToString("N"));
+        data = HostTests.NewDataDir();
         media = Path.Combine(data, "main", "media");
         Directory.CreateDirectory(media);
         File.WriteAllBytes(Path.Combine(media, "2024_01_05_13_07_09.mp4"), new byte[3 << 20]);
@@ -36,6 +36,17 @@ public class FileScreenTests
     static bool Active(string path) { GameObject go = SceneBuilder.Find(path); return go != null && go.activeInHierarchy; }
     static PIFileListView List() { return SceneBuilder.Find(Rows.TrimEnd('/')).GetComponent<PIFileListView>(); }
     static void Click(string path) { Assert.Equal("", Commands.Run("click " + path)); }
+
+    static string L(string key) { return Singleton<LocalizationConfig>.Instance.GetStringByName(key); }
+    static bool EditMode { get { return Active(Edit + "_DeleteBtn") && SceneBuilder.Find("Canvas/FileSystem/mToggleFileEdit").GetComponent<Toggle>().isOn; } }
+
+    static void Press(string dialogText, bool ok)
+    {
+        PIConfirmMessageView dialog = Engine.AllObjects().Select(g => g.GetComponent<PIConfirmMessageView>())
+            .Single(v => v && v.gameObject.activeInHierarchy && v.mText.text == dialogText);
+        (ok ? dialog.mOK : dialog.mCancel).Press();
+        Engine.Step();
+    }
 
     static string[] Days()
     {
@@ -72,6 +83,43 @@ public class FileScreenTests
             Assert.Equal(flavour == "usb" ? 1 : 2, shown._StartIndex);
             Assert.Equal(RawFile.LocationFlags.Local, shown._Loc);
         }
+    }
+
+    [Fact]
+    public void DeleteWithConfirmRemovesFilesAndRowsThenToasts()
+    {
+        Open("usb");
+        string thumb = Path.Combine(data, "main", "thumb", "2024_01_05_13_07_09.jpg");
+        Directory.CreateDirectory(Path.GetDirectoryName(thumb));
+        File.WriteAllText(thumb, "");
+        Click("Canvas/FileSystem/mToggleFileEdit");
+        Click(Day5);
+        Click(Rows + "0001-01-01/clip.mp4");
+        Click(Edit + "_DeleteBtn");
+        Press(L("file_warning_delete"), true);
+        Assert.Equal(new[] { "2024_01_06_08_30_00_75.mp4", "2024_01_06_09_05_00.jpg" },
+            Directory.GetFiles(media).Select(Path.GetFileName).OrderBy(n => n));
+        Assert.False(File.Exists(thumb));
+        Assert.Equal(new[] { "2024-01-06" }, Days());
+        Assert.Equal(L("file_warning_delete_complete"), UIViewSingleton<PIToastView>.Instance.mText.text);
+        Assert.False(EditMode);
+    }
+
+    [Fact]
+    public void DeleteAsksForASelectionAndCancelKeepsDeleteMode()
+    {
+        Open("usb");
+        Click("Canvas/FileSystem/mToggleFileEdit");
+        Click(Edit + "_DeleteBtn");
+        Assert.False(Active(Edit + "_DeleteBtn"));
+        Press(L("file_warning_delete_select_file"), true);
+        Assert.True(EditMode);
+        Click(Day5);
+        Click(Edit + "_DeleteBtn");
+        Press(L("file_warning_delete"), false);
+        Assert.True(EditMode);
+        Assert.Equal(4, Directory.GetFiles(media).Length);
+        Assert.True(Active(Day5));
     }
 
     [Fact]
