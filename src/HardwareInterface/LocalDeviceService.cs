@@ -15,7 +15,7 @@ namespace HardwareInterface
         /// <summary>A name the active service cannot parse keeps no create time and is still listed.</summary>
         public void CheckLocalFiles()
         {
-            dynamic service = MonoSingleton<HardwareInterfaceManager>.Instance.GetRemoteDeviceService();
+            RemoteDeviceServiceBase service = MonoSingleton<HardwareInterfaceManager>.Instance.GetRemoteDeviceService();
             string dir = Path.Combine(Application.persistentDataPath, "main", "media");
             Directory.CreateDirectory(dir);
             List<RawFile> files = new List<RawFile>();

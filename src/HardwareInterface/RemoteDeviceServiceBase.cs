@@ -65,6 +65,12 @@ namespace HardwareInterface
         }
 
         public virtual void SetCheckingSeriviceWorkingStatus(bool isChecking) { }
+        public virtual void SetFileCreateTime(RawFile file) { }
+
+        public virtual void SetLocalThumbFullPathNameByFileName(RawFile file)
+        {
+            file.setThumbLocal(HardwareInterfaceManager.Instance.GetLocalDeviceService().GetThumbPath(HardwareInterfaceManager.getFileNameNoEx(file.getName()) + ".jpg"));
+        }
     }
 
     /// <summary>Device service base; TRaw = device IOTYPE enum, TMsg = device IOMsg.</summary>
@@ -107,13 +113,6 @@ namespace HardwareInterface
         protected abstract void InitMapCmd2Raw();
         public abstract string GetPhotoParam(string filePathName);
         public abstract string GetVideoParam(string filePathName);
-        public virtual void SetFileCreateTime(RawFile file) { }
-
-        public virtual void SetLocalThumbFullPathNameByFileName(RawFile file)
-        {
-            file.setThumbLocal(HardwareInterfaceManager.Instance.GetLocalDeviceService().GetThumbPath(HardwareInterfaceManager.getFileNameNoEx(file.getName()) + ".jpg"));
-        }
-
         public virtual void SwitchToSceneEntity() { }
         protected virtual void Update() { }
 
