@@ -10,7 +10,12 @@ namespace UnityEngine
     public class Object
     {
         internal bool destroyed;
-        public string name { get; set; }
+        string _name;
+        public string name
+        {
+            get { return this is Component c && c.go != null ? c.go._name : _name; }
+            set { if (this is Component c && c.go != null) c.go._name = value; else _name = value; }
+        }
 
         public static void Destroy(Object obj) { if (obj) Engine.pendingDestroy.Add(obj); }
 
@@ -96,7 +101,7 @@ namespace UnityEngine
         public GameObject(string name)
         {
             this.name = name;
-            transform = new RectTransform { go = this, name = name };
+            transform = new RectTransform { go = this };
             components.Add(transform);
             Engine.roots.Add(this);
         }
@@ -120,7 +125,6 @@ namespace UnityEngine
         {
             var c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
-            c.name = name;
             components.Add(c);
             if (c is Behaviour && activeInHierarchy && !Engine.loading) Engine.Wake(c);
             return c;
