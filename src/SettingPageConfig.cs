@@ -1,11 +1,7 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Events;
-using CoreFramework;
 using HardwareInterface;
 
 public class SettingPageConfig

@@ -1,5 +1,4 @@
 using HardwareInterface;
-using UnityEngine;
 
 /// <summary>Capture helper of the USB camera.</summary>
 public class USBCaptureHelper : MonoSingleton<USBCaptureHelper>

@@ -1,12 +1,9 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Events;
 using CoreFramework;
-using HardwareInterface;
 
 
 /// <summary>The panorama view: its mesh mode, and the auto-share tour that turns once around the sphere while it is recorded.</summary>

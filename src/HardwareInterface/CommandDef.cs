@@ -1,8 +1,3 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using UnityEngine;
-
 namespace HardwareInterface
 {
     /// <summary>App-level command ids; each device service maps them to its own IOTYPE (AddPair).</summary>
