@@ -21,11 +21,11 @@ namespace Host
             bool rz = flavour == "rz";
             Engine.BeginLoad();
 
-            Add<AppMain>("AppMain");
+            if (flavour != "usb" && flavour != "rz" && flavour != "yj") throw new ArgumentException("flavour must be usb, rz or yj");
+            AppMain app = Add<AppMain>("AppMain");
             Add<HardwareInterfaceManager>("HardwareInterfaceManager");
             Type service = rz ? typeof(HardwareInterface.RZ.RZService)
                 : flavour == "yj" ? typeof(HardwareInterface.YJ.YJService) : typeof(HardwareInterface.USB.USBService);
-            if (flavour != "usb" && flavour != "rz" && flavour != "yj") throw new ArgumentException("flavour must be usb, rz or yj");
             var svc = (RemoteDeviceServiceBase)new GameObject(service.Name).AddComponent(service);
             svc._MainSettingPageConfig = SettingPageConfig.Load(rz ? "RZ" : "USB");
             if (flavour == "yj") Add<YJServiceManager>("YJServiceManager");
@@ -107,7 +107,6 @@ namespace Host
             GameObject bar = Child(canvas, "SwitchBar");
             ToggleGroup group = bar.AddComponent<ToggleGroup>();
             GameObject[] screens = { home, files, settings };
-            AppMain app = UnityEngine.Object.FindObjectOfType<AppMain>() ?? Engine.AllObjects().First(g => g.name == "AppMain").GetComponent<AppMain>();
             app._Tabs = new Toggle[screens.Length];
             app._TabScreens = screens;
             for (int i = 0; i < screens.Length; i++)
@@ -130,7 +129,7 @@ namespace Host
             Child(canvas, "ViewModeView").AddComponent<ViewModeView>();
             PIConfirmMessageViewManager dialogs = Add<PIConfirmMessageViewManager>("PIConfirmMessageViewManager");
             dialogs._Prefab = Prefab<PIConfirmMessageView>("ConfirmMessageView");
-            Set(UnityEngine.Object.FindObjectOfType<RemoteDeviceServiceBase>() ?? Engine.AllObjects().First(g => g.name == service.Name).GetComponent<RemoteDeviceServiceBase>(), "_OverrideMessageViewPrefab", dialogs._Prefab);
+            Set(svc, "_OverrideMessageViewPrefab", dialogs._Prefab);
             Child(canvas, "Toast").AddComponent<PIToastView>();
             Add<PIShareManager>("PIShareManager");
 
