@@ -24,21 +24,6 @@ public class DeviceServiceTests
         return (T)Him.GetRemoteDeviceService();
     }
 
-    static List<T> Listen<T>() where T : Message
-    {
-        var got = new List<T>();
-        Message.AddListener<T>(m => got.Add(m));
-        return got;
-    }
-
-    /// <summary>The response commands whose device answers reached their handler.</summary>
-    static List<CMD> Answers()
-    {
-        var got = new List<CMD>();
-        Message.AddListener<CmdBase>(m => got.Add(m._Cmd));
-        return got;
-    }
-
     static void Dialog(string text, PIConfirmMessageView.OK cancel = null, float timeout = -1)
     {
         PIConfirmMessageViewManager.Instance.Show(text, null, cancel, timeout, TAG.ECMV_NONE, 0);
@@ -59,8 +44,8 @@ public class DeviceServiceTests
         Service<USBService>("usb");
         Assert.Equal(1, Device.GetValueByCmd<int>(CMD.REQ_SET_PHOTO_QUALITY, 0));
         Commands.Run("click Canvas/SwitchBar/Tab1");
-        var connected = Listen<RSP_CONNECT_DEVICE_CMD>();
-        var answers = Answers();
+        var connected = HostTests.Listen<RSP_CONNECT_DEVICE_CMD>();
+        var answers = HostTests.Answers();
         Commands.Run("send USBService OnUSBConnect attached");
         Assert.True(Him.IsOnline());
         Assert.Single(connected);
@@ -74,8 +59,8 @@ public class DeviceServiceTests
         USBService usb = Service<USBService>("usb");
         usb.OnUSBConnect("attached");
         Dialog("busy");
-        var tabs = Listen<C2C_SetSwitchBar_Index>();
-        var offline = Listen<N2C_OfflineError>();
+        var tabs = HostTests.Listen<C2C_SetSwitchBar_Index>();
+        var offline = HostTests.Listen<N2C_OfflineError>();
         Commands.Run("send USBService OnUSBDisconnect onDettach");
         Engine.Step();
         Assert.False(Him.IsOnline());
@@ -109,7 +94,7 @@ public class DeviceServiceTests
     public void J4_UsbReceiverToastsAndAPhoneCallStopsTheRecordingOnTheDevice()
     {
         Service<USBService>("usb");
-        var answers = Answers();
+        var answers = HostTests.Answers();
         Commands.Run("send USBService OnUSBReceiver hello");
         Assert.Equal("hello", Toast);
         Engine.RunFor(2.1f);
@@ -123,7 +108,7 @@ public class DeviceServiceTests
     public void J5_ACommandGoesToTheDeviceAndItsAnswerIsStoredAsAreReports()
     {
         USBService usb = Service<USBService>("usb");
-        var answers = Answers();
+        var answers = HostTests.Answers();
         Him.Req_Command(CMD.REQ_SET_PHOTO_QUALITY, 2);
         Assert.Equal(1, Device.GetValueByCmd<int>(CMD.REQ_SET_PHOTO_QUALITY, 0));
         Engine.Step();
@@ -139,7 +124,7 @@ public class DeviceServiceTests
     public void CommandMapToleratesSharedRawsAndSendsOnlyRealRawCommands()
     {
         USBService usb = Service<USBService>("usb");
-        var answers = Answers();
+        var answers = HostTests.Answers();
         usb.OnReciveResponseData(BitConverter.GetBytes((int)HardwareInterface.USB.IOTYPE.NONE));
         usb.OnReciveResponseData(BitConverter.GetBytes((int)HardwareInterface.USB.IOTYPE.MAX));
         Assert.Equal(new[] { CMD.RSP_SET_BRIGHTNESS, CMD.RSP_REQUEST_FILE }, answers);
@@ -190,8 +175,8 @@ public class DeviceServiceTests
     public void J12_RzConnectAsksConfigStoresVersionAndToastsUpgradeOnce()
     {
         Service<RZService>("rz");
-        var answers = Answers();
-        var connectView = Listen<V2V_Show_ConnectView>();
+        var answers = HostTests.Answers();
+        var connectView = HostTests.Listen<V2V_Show_ConnectView>();
         Commands.Run("send RZService OnRZConnect attached");
         Assert.True(Him.IsOnline());
         Engine.Step();
@@ -220,7 +205,7 @@ public class DeviceServiceTests
     public void J13_RzAuthorizationAttachAndVerify()
     {
         Service<RZService>("rz");
-        var capture = Listen<V2V_Show_CaptureCenter>();
+        var capture = HostTests.Listen<V2V_Show_CaptureCenter>();
         Commands.Run("send RZService OnRZCheckIC ok");
         Assert.Equal("AUTHORIZED", Toast);
         Commands.Run("send RZService OnRZReceiver attached");

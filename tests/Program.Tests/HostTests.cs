@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Host;
@@ -11,6 +12,21 @@ public class HostTests
         string dir = Path.Combine(Path.GetTempPath(), "program-tests", Path.GetRandomFileName());
         Directory.CreateDirectory(dir);
         return dir;
+    }
+
+    public static List<T> Listen<T>() where T : CoreFramework.Message
+    {
+        var got = new List<T>();
+        CoreFramework.Message.AddListener<T>(m => got.Add(m));
+        return got;
+    }
+
+    /// <summary>The response commands whose device answers reached their handler.</summary>
+    public static List<HardwareInterface.ENUM_COMMAND_DEF> Answers()
+    {
+        var got = new List<HardwareInterface.ENUM_COMMAND_DEF>();
+        CoreFramework.Message.AddListener<HardwareInterface.CmdBase>(m => got.Add(m._Cmd));
+        return got;
     }
 
     [Theory]

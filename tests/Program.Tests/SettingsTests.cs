@@ -23,20 +23,6 @@ public class SettingsTests
         return Engine.AllObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<T>()).Where(c => c).ToList();
     }
 
-    static List<T> Listen<T>() where T : Message
-    {
-        var got = new List<T>();
-        Message.AddListener<T>(m => got.Add(m));
-        return got;
-    }
-
-    static List<CMD> Answers()
-    {
-        var got = new List<CMD>();
-        Message.AddListener<CmdBase>(m => got.Add(m._Cmd));
-        return got;
-    }
-
     static void Tap(UnityEngine.UI.Toggle t)
     {
         t.OnPointerClick(new PointerEventData());
@@ -68,7 +54,7 @@ public class SettingsTests
         Assert.Equal(new[] { "3840x1920", "2880x1440", "1920x960" }, rows.Select(r => r.mTitle.text));
         Assert.Equal(new[] { false, true, false }, rows.Select(r => r.mToggle.isOn));
 
-        var answers = Answers();
+        var answers = HostTests.Answers();
         Tap(rows[2].mToggle);
         Assert.Equal(new[] { false, false, true }, rows.Select(r => r.mToggle.isOn));
         Assert.Equal(2, PISettingDeviceParser.GetIntValueByCmd(CMD.REQ_SET_RECORDER_QUALITY));
@@ -90,7 +76,7 @@ public class SettingsTests
         Start("rz", dir);
         Commands.Run("click Canvas/SwitchBar/Tab2");
         Engine.Step();
-        var answers = Answers();
+        var answers = HostTests.Answers();
         Open("EV");
         List<RZWTEVItem> ev = Active<RZWTEVItem>();
         Assert.Equal(new[] { "-2.0", "-1.0", "0", "+1.0", "+2.0" }, ev.Select(r => r.mTitle.text));
@@ -122,7 +108,7 @@ public class SettingsTests
         Commands.Run("click Canvas/SwitchBar/Tab2");
         Engine.Step();
         Assert.Equal("3840x1920", SceneBuilder.Find("Canvas/Settings/Quality0").GetComponent<WTQualityItem>().mTitle.text);
-        var answers = Answers();
+        var answers = HostTests.Answers();
         Commands.Run("click Canvas/Settings/Quality0/mToggle");
         Assert.True(SceneBuilder.Find("Canvas/Settings/Quality0/mToggle").GetComponent<USBToggle>().isOn);
         Assert.Equal(0, PISettingDeviceParser.GetIntValueByCmd(CMD.REQ_SET_PHOTO_QUALITY));
@@ -174,7 +160,7 @@ public class SettingsTests
         cache.SetUseGravity(true);
         PanoBoardRenderMaterialManager boards = PanoBoardRenderMaterialManager.Instance;
         boards.SetUpsideDown(true);
-        var upside = Listen<C2C_CamDirUpDown>();
+        var upside = HostTests.Listen<C2C_CamDirUpDown>();
 
         Simple_Msg.Send<V2V_Show_CaptureCenter>();
         Engine.Step();
