@@ -1,7 +1,6 @@
 using System.IO;
 using UnityEngine;
 using HardwareInterface;
-using RenderHeads.Media.AVProVideo;
 
 /// <summary>
 /// Holds the decoder slots of the device service and runs the current decoder every frame.
@@ -155,11 +154,6 @@ public class AVProMediaPlayerCtrl : DecoderBase
     public override void Open(string path)
     {
         _mediaPlayer.OpenVideoFromFile(path);
-    }
-
-    public void Play()
-    {
-        _mediaPlayer.Control.Play();
     }
 
     public void Pause()

@@ -1,4 +1,3 @@
-namespace DG.Tweening { }
 namespace DG.Tweening.Core { }
 namespace DG.Tweening.Plugins.Options { }
 namespace SimpleJSON { }
@@ -10,5 +9,4 @@ namespace PIDirector { }
 namespace PIShare { }
 namespace DecodeMethod { }
 namespace DecoderMsg { }
-namespace U3dPlugin.AndroidPluginInterface { }
 namespace UnityEngine.NovelQuickTask { }

@@ -19,7 +19,6 @@ public class PIShareManager : MonoSingleton<PIShareManager>
 
     public void Init(bool a, bool b, bool c, bool d)
     {
-        ShareSDK.Init(a, b, c, d);
     }
 
     public void Share(RawFile file, bool isPano)
@@ -41,7 +40,7 @@ public class PIShareManager : MonoSingleton<PIShareManager>
 
     void OnPlatform(Platform platform)
     {
-        ShareSDK.Share(platform.ToString(), mFile.getLocation(), mFile.getThumbLocal(), mIsPano);
+        SharePlatforms.Share(platform.ToString(), mFile.getLocation(), mFile.getThumbLocal(), mIsPano);
         Close();
     }
 

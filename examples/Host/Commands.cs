@@ -8,10 +8,10 @@ using UnityEngine.UI;
 
 namespace Host
 {
-    /// <summary>The start's commands, one a line: send, click, set, back, rotate, wait, show, quit.</summary>
+    /// <summary>The start's commands, one a line: send, click, set, back, rotate, show, quit (wait is the start's loop).</summary>
     public static class Commands
     {
-        /// <summary>Runs one command line and returns what it prints. wait steps frames at once; the start's loop paces them in real time.</summary>
+        /// <summary>Runs one command line and returns what it prints.</summary>
         public static string Run(string line)
         {
             string[] words = line.Trim().Split(new[] { ' ' }, 4, StringSplitOptions.RemoveEmptyEntries);
@@ -38,9 +38,6 @@ namespace Host
                     if (!Enum.TryParse(rest, out o)) return "error: unknown orientation " + rest;
                     Input.deviceOrientation = o;
                     Engine.Step();
-                    return "";
-                case "wait":
-                    Engine.RunFor(float.Parse(rest, CultureInfo.InvariantCulture));
                     return "";
                 case "show":
                     GameObject root = rest == "" ? null : Find(rest);

@@ -11,13 +11,10 @@ namespace Host
     /// <summary>Builds the scene of a flavour (usb, rz, yj) from the project's classes, as the Unity scene holds them.</summary>
     public static class SceneBuilder
     {
-        public static string Flavour { get; private set; }
-
         public static void Build(string flavour, string dataDir)
         {
             Engine.Reset(dataDir);
             Message.RemoveAllListeners();
-            Flavour = flavour;
             bool rz = flavour == "rz";
             Engine.BeginLoad();
 

@@ -131,7 +131,6 @@ namespace HardwareInterface
     /// <summary>The connected camera: its values, each kept under its REQ_ command.</summary>
     public class ConnectDevice
     {
-        public string _Name;
         readonly Dictionary<ENUM_COMMAND_DEF, object[]> _Values = new Dictionary<ENUM_COMMAND_DEF, object[]>();
 
         public void SetValueByCmd(ENUM_COMMAND_DEF cmd, params object[] values)

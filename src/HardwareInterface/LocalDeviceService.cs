@@ -79,7 +79,7 @@ namespace HardwareInterface
 
         public void SetConnectDevice(string name, string address, string extra)
         {
-            SetConnectDevice(new ConnectDevice { _Name = name });
+            SetConnectDevice(new ConnectDevice());
         }
 
         public void SetConnectDevice(ConnectDevice device)

@@ -6,7 +6,7 @@ namespace HardwareInterface
     /// <summary>A media file known locally and/or on the camera.</summary>
     public class RawFile
     {
-        public enum LocationFlags { Local, Remote }
+        public enum LocationFlags { Local }
         public enum FileType { TYPE_PHOTO, TYPE_VIDEO, TYPE_FILE }
 
         string mName;
@@ -64,7 +64,7 @@ namespace HardwareInterface
         /// <summary>TYPE_FILE matches any type.</summary>
         public bool Match(LocationFlags loc, FileType type)
         {
-            return (loc == LocationFlags.Local ? LocalExist() : RemoteExist()) && (type == FileType.TYPE_FILE || type == getType());
+            return LocalExist() && (type == FileType.TYPE_FILE || type == getType());
         }
     }
 }

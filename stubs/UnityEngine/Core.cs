@@ -57,7 +57,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return go; } }
         public T GetComponent<T>() { return go.GetComponent<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
         internal bool awoken, started, enabledCalled;
     }
 
@@ -97,7 +96,6 @@ namespace UnityEngine
         internal bool asset;
         bool _active = true;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -175,7 +173,6 @@ namespace UnityEngine
 
         public Transform parent { get { return parentT; } set { SetParent(value, true); } }
         public Vector3 localScale { get; set; } = Vector3.one;
-        public int childCount { get { return children.Count; } }
 
         public void SetParent(Transform parent, bool worldPositionStays)
         {
@@ -235,13 +232,10 @@ namespace UnityEngine
 
     public enum DeviceOrientation
     {
-        Unknown = 0,
         Portrait = 1,
         PortraitUpsideDown = 2,
         LandscapeLeft = 3,
         LandscapeRight = 4,
-        FaceUp = 5,
-        FaceDown = 6,
     }
 
     public class Time
@@ -329,9 +323,6 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class HideInInspector : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SerializeField : Attribute { }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
@@ -564,15 +555,6 @@ namespace UnityEngine
         {
             MethodInfo m = Find(c.GetType(), name, 0);
             if (m != null) Run(c, m, null);
-        }
-
-        public static void CallAll(string name, object arg)
-        {
-            foreach (Component c in Behaviours().ToList())
-            {
-                MethodInfo m = Find(c.GetType(), name, 1);
-                if (m != null) Run(c, m, new[] { arg });
-            }
         }
 
         static void Run(Component c, MethodInfo m, object[] args)

@@ -1,6 +1,4 @@
 // Stand-in for Unity's value types: vectors, colours, rectangles, matrices, Mathf.
-using System;
-
 namespace UnityEngine
 {
     public struct Vector2
@@ -18,8 +16,6 @@ namespace UnityEngine
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
         public static Vector3 zero { get { return default(Vector3); } }
         public static Vector3 one { get { return new Vector3(1, 1, 1); } }
-        public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-        public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
         public override string ToString() { return "(" + x + ", " + y + ", " + z + ")"; }
     }
 

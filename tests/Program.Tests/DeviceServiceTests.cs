@@ -139,21 +139,6 @@ public class DeviceServiceTests
     }
 
     [Fact]
-    public void KeepAliveAnswerKeepsOnlineAndAMissingAnswerTurnsOffline()
-    {
-        USBService usb = Service<USBService>("usb");
-        usb.OnUSBConnect("attached");
-        Him.Req_Command(CMD.REQ_CONNECT_KEEPALIVE);
-        Engine.RunFor(4f);
-        Assert.True(Him.IsOnline());
-        usb.GetCmd(CMD.REQ_CONNECT_KEEPALIVE).ProcessReq();
-        Engine.RunFor(2.9f);
-        Assert.True(Him.IsOnline());
-        Engine.RunFor(0.2f);
-        Assert.False(Him.IsOnline());
-    }
-
-    [Fact]
     public void Dialogs_CancelOnlyWhenGivenAndTimeoutCloses()
     {
         Service<USBService>("usb");

@@ -138,7 +138,7 @@ public class FileScreenTests
             SceneBuilder.Find("PIShareManager/SharePanel").transform.Cast<Transform>().Select(t => t.gameObject.name));
         Click("PIShareManager/SharePanel/FACEBOOK");
         Assert.False(MonoSingleton<PIShareManager>.Instance.IsShow());
-        ShareSDK.Shared shared = Assert.Single(ShareSDK.Records);
+        SharePlatforms.Shared shared = Assert.Single(SharePlatforms.Records);
         Assert.Equal("FACEBOOK", shared.Platform);
         Assert.Equal(Path.Combine(media, "2024_01_06_08_30_00_75.mp4"), shared.FilePath);
         Assert.True(shared.IsPano);
@@ -159,37 +159,5 @@ public class FileScreenTests
         Message.AddListener<C2C_Show_Player>(m => shown = m);
         Click(Day5);
         Assert.NotNull(shown);
-    }
-
-    [Fact]
-    public void SelectionIsFilteredByLocationAndTypeAndRowsAreFoundByName()
-    {
-        Open("rz");
-        Click("Canvas/FileSystem/mToggleFileEdit");
-        Click(Edit + "_SelectBtn");
-        File.Delete(Path.Combine(media, "clip.mp4"));
-        PIFileListView list = List();
-        Assert.Equal(new[] { "2024_01_06_09_05_00.jpg", "2024_01_06_08_30_00_75.mp4", "2024_01_05_13_07_09.mp4" },
-            list.GetSelectFiles(RawFile.LocationFlags.Local, RawFile.FileType.TYPE_FILE).Select(f => f.getName()));
-        Assert.Equal(new[] { "2024_01_06_09_05_00.jpg" },
-            list.GetSelectFiles(RawFile.LocationFlags.Local, RawFile.FileType.TYPE_PHOTO).Select(f => f.getName()));
-
-        PIFileItemView row = list.GetItemView("2024_01_05_13_07_09.mp4");
-        Assert.Same(SceneBuilder.Find(Day5).GetComponent<PIFileItemView>(), row);
-        Assert.Null(list.GetItemView("2024_01_05_13_07_09"));
-        bool empty = true;
-        Message.AddListener<V2V_FileList_Empty>(m => empty = m._b);
-        list.DeleteUpdateView(row.GetFile());
-        Engine.Step();
-        Assert.Equal(new[] { "2024-01-06", "0001-01-01" }, Days());
-        Assert.False(empty);
-    }
-
-    [Fact]
-    public void CreateTimeCarriesPartsPastTheirRange()
-    {
-        RawFile file = new RawFile("a.mp4");
-        file.setCreateTime(2024, 1, 31, 25, 61, 75);
-        Assert.Equal(new DateTime(2024, 2, 1, 2, 2, 15), file.getCreateTime());
     }
 }

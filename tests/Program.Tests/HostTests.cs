@@ -50,9 +50,6 @@ public class HostTests
         string screen = Commands.Run("show Canvas");
         Assert.Contains("FileSystem", screen);
         Assert.DoesNotContain("Home", screen);
-        float before = Time.time;
-        Commands.Run("wait 2");
-        Assert.Equal(2, Time.time - before, 1);
         Commands.Run("send NoSuchObject Foo");
         Assert.Contains(Engine.Logs, l => l.Contains("no object NoSuchObject"));
         Assert.StartsWith("error:", Commands.Run("fly away"));

@@ -142,8 +142,8 @@ public class PlayerTests
         Commands.Run("click " + View + "mShareBtn");
         Commands.Run("click " + View + "ShareView/panoShareTypeBtn");
         Commands.Run("click PIShareManager/SharePanel/FACEBOOK");
-        Assert.Equal(Path.Combine(media, Old), ShareSDK.Records.Last().FilePath);
-        Assert.True(ShareSDK.Records.Last().IsPano);
+        Assert.Equal(Path.Combine(media, Old), SharePlatforms.Records.Last().FilePath);
+        Assert.True(SharePlatforms.Records.Last().IsPano);
 
         Commands.Run("click " + View + "mShareBtn");
         Commands.Run("click " + View + "ShareView/autoVideoTypeBtn");
@@ -157,7 +157,7 @@ public class PlayerTests
         Assert.True(Active(View + "ShareView/autoStartBtn") && !Active(View + "ShareView/autoStopBtn"));
         Commands.Run("click " + View + "ShareView/autoShareBtn");
         Commands.Run("click PIShareManager/SharePanel/FACEBOOK");
-        ShareSDK.Shared tour = ShareSDK.Records.Last();
+        SharePlatforms.Shared tour = SharePlatforms.Records.Last();
         Assert.Equal(UIViewSingleton<VRView>.Instance.AutoSharePath(), tour.FilePath);
         Assert.Equal(Get<PIPlayerController>("Canvas/Player")._ActivePlayerController._CurFile.getThumbLocal(), tour.ThumbPath);
         Assert.NotNull(tour.ThumbPath);

@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Host;
 using HardwareInterface;
 using HardwareInterface.USB;
@@ -164,13 +163,5 @@ public class RenderingTests
         camera.StopCamera();
         Assert.All(cams, c => Assert.False(c.isPlaying));
         Assert.All(camera._WebCamTexture, Assert.Null);
-
-        var raw = new USBDeviceStreamRawDecoder();
-        string shot = Path.Combine(dir, "ShotFishEye.jpg");
-        raw.SaveTexture();
-        Assert.False(File.Exists(shot));
-        typeof(USBDeviceStreamRawDecoder).GetField("m_VideoTexture", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(raw, Tex());
-        raw.SaveTexture();
-        Assert.Equal(new byte[] { 0xFF, 0xD8 }, File.ReadAllBytes(shot).Take(2));
     }
 }

@@ -1,8 +1,8 @@
-// Stand-in for the share platforms' SDK: keeps its setup and records each share it is handed instead of posting it.
+// Stand-in for the share platforms' SDK: records each share it is handed instead of posting it.
 using System.Collections.Generic;
 using UnityEngine;
 
-public static class ShareSDK
+public static class SharePlatforms
 {
     public class Shared
     {
@@ -12,22 +12,16 @@ public static class ShareSDK
         public bool IsPano;
     }
 
-    public static bool[] Options;
     public static readonly List<Shared> Records = new List<Shared>();
 
-    static ShareSDK()
+    static SharePlatforms()
     {
-        Engine.ResetHooks += () => { Options = null; Records.Clear(); };
-    }
-
-    public static void Init(params bool[] options)
-    {
-        Options = options;
+        Engine.ResetHooks += () => Records.Clear();
     }
 
     public static void Share(string platform, string filePath, string thumbPath, bool isPano)
     {
         Records.Add(new Shared { Platform = platform, FilePath = filePath, ThumbPath = thumbPath, IsPano = isPano });
-        Debug.Log("ShareSDK: " + platform + " <- " + filePath);
+        Debug.Log("SharePlatforms: " + platform + " <- " + filePath + " thumb " + thumbPath + " pano " + isPano);
     }
 }
