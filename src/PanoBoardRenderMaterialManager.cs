@@ -1,4 +1,5 @@
 using UnityEngine;
+using CoreFramework;
 using HardwareInterface;
 
 /// <summary>
@@ -20,14 +21,61 @@ public class PanoBoardRenderMaterialManager : MonoSingleton<PanoBoardRenderMater
         _ShowMode = mode;
     }
 
+    void OnEnable()
+    {
+        Message.AddListener<C2C_CamDirUpDown>(OnCamDirUpDown);
+    }
+
+    void OnDisable()
+    {
+        Message.RemoveListener<C2C_CamDirUpDown>(OnCamDirUpDown);
+    }
+
+    void OnCamDirUpDown(C2C_CamDirUpDown msg)
+    {
+        SetUpsideDown(msg._b);
+    }
+
     public void SetXFlip(bool flip)
     {
         _XFlip = flip;
+        ApplyFlip();
     }
 
     public void SetUpsideDown(bool upsideDown)
     {
         _UpsideDown = upsideDown;
+        ApplyFlip();
+    }
+
+    /// <summary>
+    /// Mirrors each board's _MainTex to match _XFlip (X) and _UpsideDown (Y): the scale is negated
+    /// on that axis and the offset moved to the slice's other edge.
+    /// </summary>
+    void ApplyFlip()
+    {
+        foreach (PanoBoard board in _PanoBoards)
+        {
+            Material mat = board._CurMaterial;
+            if (mat == null)
+            {
+                continue;
+            }
+            Vector2 scale = mat.GetTextureScale("_MainTex");
+            Vector2 offset = mat.GetTextureOffset("_MainTex");
+            if (scale.x < 0 != _XFlip)
+            {
+                offset.x += scale.x;
+                scale.x = -scale.x;
+            }
+            if (scale.y < 0 != _UpsideDown)
+            {
+                offset.y += scale.y;
+                scale.y = -scale.y;
+            }
+            mat.SetTextureScale("_MainTex", scale);
+            mat.SetTextureOffset("_MainTex", offset);
+        }
     }
 
     /// <summary>
@@ -68,5 +116,6 @@ public class PanoBoardRenderMaterialManager : MonoSingleton<PanoBoardRenderMater
         {
             board.SetMaterialByType(mode, frame);
         }
+        ApplyFlip();
     }
 }

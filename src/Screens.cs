@@ -6,11 +6,6 @@ public class PICaptureCenterView : UIView
 {
     public Toggle mUpsideToggle;
 
-    protected override void OnEnable()
-    {
-        base.OnEnable();
-        mUpsideToggle.onValueChanged.AddListener(OnToggleUpside);
-    }
     protected override void OnDisable()
     {
         base.OnDisable();
@@ -20,7 +15,6 @@ public class PICaptureCenterView : UIView
     protected void OnToggleUpside(bool isOn)
     {
         MonoSingleton<HardwareInterfaceManager>.Instance.GetUIStateCacheService().SetCamDirDown(isOn);
-        MonoSingleton<PanoBoardRenderMaterialManager>.Instance.SetUpsideDown(isOn);
         Bool_Base_Msg.Send<C2C_CamDirUpDown>(isOn);
     }
 }

@@ -106,10 +106,15 @@ public class PlayerTests
         Commands.Run("rotate Portrait");
         Engine.Step();
         Assert.True(Active(View + "_PortraitTransform") && !Active(View + "_LandscapeTransform") && Active("Canvas/SwitchBar"));
+        Commands.Run("click " + View + "mUpsideToggle");
+        Material board = PanoBoardRenderMaterialManager.Instance._PanoBoards[0].GetComponent<Renderer>().sharedMaterial;
+        Assert.Equal(new Vector2(-0.5f, -1), board.GetTextureScale("_MainTex"));
+        Assert.Equal(new Vector2(0.5f, 1), board.GetTextureOffset("_MainTex"));
 
         Engine.RunFor(2.1f);
         Commands.Run("back");
         Assert.True(Active("Canvas/FileSystem") && !Active(Player));
+        Assert.Equal(new Vector2(-0.5f, 1), board.GetTextureScale("_MainTex"));
         Assert.Null(MonoSingleton<DecoderManager>.Instance.GetCurrentDecoder());
     }
 

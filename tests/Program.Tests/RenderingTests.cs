@@ -131,6 +131,8 @@ public class RenderingTests
         Engine.Step();
         Assert.False(shown);
         Assert.Same(player._mediaPlayer.GetTexture(), BoardMaterial(1).mainTexture);
+        Assert.Equal(new Vector2(-0.5f, 1), BoardMaterial(1).GetTextureScale("_MainTex"));
+        Assert.Equal(new Vector2(1, 0), BoardMaterial(1).GetTextureOffset("_MainTex"));
     }
 
     [Fact]

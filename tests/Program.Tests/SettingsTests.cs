@@ -177,5 +177,10 @@ public class SettingsTests
         Tap(view.mUpsideToggle);
         Assert.False(cache.GetCamDirDown());
         Assert.False(Assert.Single(upside)._b);
+        Tap(view.mUpsideToggle);
+        Assert.True(boards._UpsideDown);
+        Commands.Run("send RZService OnRZDisconnect Detached");
+        Commands.Run("send RZService OnRZReceiver attached");
+        Assert.True(view.mUpsideToggle.isOn && cache.GetCamDirDown());
     }
 }
