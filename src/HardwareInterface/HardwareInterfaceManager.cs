@@ -66,6 +66,7 @@ namespace HardwareInterface
         public void SetOnline(bool isOnline, bool flag)
         {
             _IsOnline = isOnline;
+            Req_Command(isOnline ? ENUM_COMMAND_DEF.REQ_START_VIDEO_STREAM : ENUM_COMMAND_DEF.REQ_STOP_VIDEO_STREAM);
         }
 
         /// <summary>

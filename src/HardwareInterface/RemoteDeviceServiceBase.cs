@@ -21,7 +21,10 @@ namespace HardwareInterface
         public virtual void OnUILoadComplete() { }
         public abstract void Deinit();
         public virtual void StartVideoStream() { }
-        public virtual void StopVideoStream() { }
+        public virtual void StopVideoStream()
+        {
+            DecoderManager.Instance.StopDecoder();
+        }
 
         /// <summary>The device's raw type for cmd, null when the device has none.</summary>
         public abstract object GetRaw(ENUM_COMMAND_DEF cmd);

@@ -48,6 +48,7 @@ public class DeviceServiceTests
         var answers = HostTests.Answers();
         Commands.Run("send USBService OnUSBConnect attached");
         Assert.True(Him.IsOnline());
+        Assert.IsType<USBDeviceStreamRawDecoder>(DecoderManager.Instance.GetCurrentDecoder());
         Assert.Single(connected);
         Engine.Step();
         Assert.Equal(new[] { CMD.RSP_GET_FILE_LIST, CMD.RSP_CHECK_TF_CARD }, answers);
@@ -64,6 +65,7 @@ public class DeviceServiceTests
         Commands.Run("send USBService OnUSBDisconnect onDettach");
         Engine.Step();
         Assert.False(Him.IsOnline());
+        Assert.Null(DecoderManager.Instance.GetCurrentDecoder());
         Assert.Equal(0, tabs.Single()._Index);
         Assert.Single(offline);
         Assert.Empty(Dialogs("busy"));
@@ -179,6 +181,7 @@ public class DeviceServiceTests
         var connectView = HostTests.Listen<V2V_Show_ConnectView>();
         Commands.Run("send RZService OnRZConnect attached");
         Assert.True(Him.IsOnline());
+        Assert.IsType<RZDeviceStreamDecoder>(DecoderManager.Instance.GetCurrentDecoder());
         Engine.Step();
         Assert.Equal(new[] { CMD.RSP_GET_CONFIG }, answers);
 

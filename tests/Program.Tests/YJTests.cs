@@ -107,6 +107,7 @@ public class YJTests : IDisposable
     public void J18_KeepAliveEveryTwoSecondsThenOfflineWhenTheCameraStopsAnswering()
     {
         Connect();
+        Assert.IsType<IjkMediaPlayerCtrl>(DecoderManager.Instance.GetCurrentDecoder());
         Run(5);
         Assert.Equal(2, Sent("REQ_CONNECT_KEEPALIVE"));
         Assert.True(Hub.IsOnline());
@@ -114,6 +115,7 @@ public class YJTests : IDisposable
         camera.SetAnswering(false);
         Until(() => !Hub.IsOnline());
         Assert.Null(Hub.GetConnectDevice());
+        Assert.Null(DecoderManager.Instance.GetCurrentDecoder());
     }
 
     [Fact]
