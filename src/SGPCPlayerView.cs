@@ -46,15 +46,15 @@ public class SGPCPlayerView : PIPlayerView
         StartCoroutine(VideoVolume());
     }
     /// <summary>
-    /// The decoder may not exist yet at Start, so this waits one frame at a time until it does,
-    /// then restores the saved volume.
+    /// A video decoder may not be current yet at Start, so this waits one frame at a time until
+    /// one is, then restores the saved volume.
     /// </summary>
     IEnumerator VideoVolume()
     {
-        AVProMediaPlayerCtrl avproDc = (AVProMediaPlayerCtrl)MonoSingleton<DecoderManager>.Instance.GetCurrentDecoder();
+        AVProMediaPlayerCtrl avproDc = MonoSingleton<DecoderManager>.Instance.GetCurrentDecoder() as AVProMediaPlayerCtrl;
         while (avproDc == null)
         {
-            avproDc = (AVProMediaPlayerCtrl)MonoSingleton<DecoderManager>.Instance.GetCurrentDecoder();
+            avproDc = MonoSingleton<DecoderManager>.Instance.GetCurrentDecoder() as AVProMediaPlayerCtrl;
             yield return 0;
         }
         // With no saved key GetFloat returns 0, so the first run starts muted.
@@ -106,10 +106,10 @@ public class SGPCPlayerView : PIPlayerView
         mAutoShareView.SetActive(false);
         mGravityToggle.gameObject.SetActive(false);
 
-        AVProMediaPlayerCtrl avproDc = (AVProMediaPlayerCtrl)MonoSingleton<DecoderManager>.Instance.GetCurrentDecoder();
+        AVProMediaPlayerCtrl avproDc = MonoSingleton<DecoderManager>.Instance.GetCurrentDecoder() as AVProMediaPlayerCtrl;
         if (avproDc != null)
         {
-            // Only read when the decoder exists; otherwise the slider keeps its last value.
+            // Only read when a video decoder is current; otherwise the slider keeps its last value.
             _Slider.value = avproDc._mediaPlayer.Control.GetVolume();
         }
         _seliderValue = _Slider.value;
@@ -386,8 +386,8 @@ public class SGPCPlayerView : PIPlayerView
 
     void OnSliderValueChanged(float f)
     {
-        AVProMediaPlayerCtrl avproDc = (AVProMediaPlayerCtrl)MonoSingleton<DecoderManager>.Instance.GetCurrentDecoder();
-        // Assumes the decoder exists; it does once VideoVolume has finished.
+        AVProMediaPlayerCtrl avproDc = MonoSingleton<DecoderManager>.Instance.GetCurrentDecoder() as AVProMediaPlayerCtrl;
+        // Assumes a video decoder is current; it is once VideoVolume has finished.
         avproDc._mediaPlayer.m_Volume = _Slider.value;
         avproDc._mediaPlayer.Control.SetVolume(avproDc._mediaPlayer.m_Volume);
         float _seliderValue = _Slider.value;

@@ -62,6 +62,7 @@ public class PlayerTests
         Assert.Equal(0.4f, Decoder()._mediaPlayer.Control.GetVolume(), 3);
 
         Start(dataDir);
+        Open(Photo);
         Open(Old);
         Engine.Step();
         Assert.Equal(0.4f, Decoder()._mediaPlayer.Control.GetVolume(), 3);
