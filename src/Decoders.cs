@@ -131,8 +131,8 @@ public class PhotoDecoder : DecoderBase
     public override void Open(string path)
     {
         m_Texture = new Texture2D(2, 2, TextureFormat.RGBA32, false);
-        m_Texture.LoadImage(File.ReadAllBytes(path));
-        ShowFrame(m_Texture);
+        if (m_Texture.LoadImage(File.ReadAllBytes(path))) ShowFrame(m_Texture);
+        else Debug.LogError("Photo cannot be decoded: " + path);
     }
 
     public override void Deinit()

@@ -13,7 +13,7 @@ public class MonoSingleton<T> : MonoBehaviour where T : MonoBehaviour
         get
         {
             if (!_instance)
-                _instance = Engine.AllObjects().Select(g => g.GetComponent<T>()).FirstOrDefault(c => c)
+                _instance = Resources.FindObjectsOfTypeAll<T>().FirstOrDefault()
                             ?? new GameObject(typeof(T).Name).AddComponent<T>();
             return _instance;
         }

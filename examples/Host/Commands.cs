@@ -99,6 +99,10 @@ namespace Host
                 if (c is Toggle t) sb.Append(t.isOn ? " [on]" : " [off]");
                 if (c is Slider s) sb.Append(" =").Append(s.value.ToString(CultureInfo.InvariantCulture));
                 if (c is InputField f && !string.IsNullOrEmpty(f.text)) sb.Append(" '").Append(f.text).Append('\'');
+                if (c is Renderer r && r.sharedMaterial is Material m)
+                    sb.Append(" shader=").Append(m.shader?.name).Append(" tex=").Append(m.mainTexture ? m.mainTexture.width + "x" + m.mainTexture.height : "none")
+                      .Append(" scale=").Append(m.GetTextureScale("_MainTex")).Append(" offset=").Append(m.GetTextureOffset("_MainTex"));
+                if (c is MeshFilter mf && mf.mesh) sb.Append(" mesh=").Append(mf.mesh.vertices.Length);
             }
             sb.AppendLine();
             foreach (Transform child in go.transform) Show(child.gameObject, depth + 1, sb);

@@ -38,7 +38,7 @@ namespace Host
                 GameObject board = Child(boards, "PanoBoard" + i);
                 board.AddComponent<MeshUVHelper>();
                 board.AddComponent<MeshFilter>();
-                board.AddComponent<Renderer>();
+                board.AddComponent<Renderer>().sharedMaterial = new Material(Shader.Find("Unlit/RGB"));
                 board.AddComponent<PanoBoard>()._TextureIndex = i;
             }
             boards.GetComponent<PanoBoardRenderMaterialManager>()._PanoBoards = boards.GetComponentsInChildrenAll<PanoBoard>();
@@ -75,28 +75,37 @@ namespace Host
             {
                 connect.AddComponent<USBConnectionView>();
                 Add<USBCaptureHelper>("USBCaptureHelper");
-                capture.AddComponent<USBWebCamera>()._Renderer = boards.GetComponentsInChildrenAll<Renderer>();
+                USBWebCamera webcam = capture.AddComponent<USBWebCamera>();
+                webcam._Renderer = boards.GetComponentsInChildrenAll<Renderer>();
+                webcam.autostart = true;
+                Child(capture, "CaptureBtn").AddComponent<Button>().onClick.AddListener(webcam.CaptureRaw);
                 capture.AddComponent<USBOneDeviceCamera>();
                 files.AddComponent<USBFileSystemController>();
                 files.AddComponent<USBFileSystemOneDeviceView>();
                 Child(files, "FileList").AddComponent<USBFileListView>();
                 Child(files, "FileEdit").AddComponent<USBFileEditView>();
-                SettingPageConfig.SettingItem quality = svc._MainSettingPageConfig.GetSubTableSettingPageConfig("setting_camera").GetItems()[0];
-                for (int i = 0; i < 2; i++)
+                foreach (SettingPageConfig.SettingItem quality in svc._MainSettingPageConfig.GetSubTableSettingPageConfig("setting_camera").GetItems())
                 {
-                    WTQualityItem row = QualityRow(Child(settings, "Quality" + i));
-                    row.mItem = quality;
-                    row.mCmd = quality._EnumCmdReq;
-                    row.mValue = i;
-                    row.mOptionItem = quality._OptionTable._Items[i];
+                    GameObject item = Child(settings, quality._Title);
+                    ToggleGroup rows = item.AddComponent<ToggleGroup>();
+                    for (int i = 0; i < quality._OptionTable._Items.Count; i++)
+                    {
+                        WTQualityItem row = QualityRow(Child(item, "Quality" + i));
+                        row.mItem = quality;
+                        row.mCmd = quality._EnumCmdReq;
+                        row.mValue = i;
+                        row.mOptionItem = quality._OptionTable._Items[i];
+                        row.mToggle.group = rows;
+                    }
                 }
             }
 
             GameObject player = Child(canvas, "Player");
             player.AddComponent<PIPlayerController>();
             GameObject playerView = Child(player, "PlayerView");
-            playerView.AddComponent<SGPCPlayerView>();
-            Child(playerView, "ShareView").AddComponent<USBShareView>();
+            SGPCPlayerView pv = playerView.AddComponent<SGPCPlayerView>();
+            pv.mAutoShareView = Child(playerView, "ShareView");
+            pv.mAutoShareView.AddComponent<USBShareView>();
             GameObject video = Child(player, "VideoPlayer");
             video.AddComponent<PIVideoPlayerController>();
             video.AddComponent<SGPCVideoPlayerView>();
@@ -134,23 +143,28 @@ namespace Host
             Add<PIShareManager>("PIShareManager");
 
             foreach (GameObject go in Engine.AllObjects().ToList()) WireAll(go);
+            pv._LandscapeTransform.gameObject.SetActive(false);
+            pv.vesionObj.SetActive(false);
             files.GetComponentInChildren<PIFileListView>(true).mItemPrefab = rz ? Prefab<PIFileItemView>("FileItem") : Prefab<USBFileItemView>("FileItem");
             Engine.EndLoad();
             HardwareInterfaceManager.Instance.Init();
             HardwareInterfaceManager.Instance.OnUILoadComplete();
         }
 
-        /// <summary>Finds an object by its path from a root ("Canvas/FileSystem"), or by name anywhere, active or not.</summary>
+        /// <summary>Finds an object by its path from a root ("Canvas/FileSystem"), or by name anywhere, active or not; "name#N" takes the N-th of same-named siblings.</summary>
         public static GameObject Find(string path)
         {
             string[] parts = path.Split('/');
-            GameObject go = Engine.Roots.FirstOrDefault(r => r.name == parts[0]);
-            for (int i = 1; go != null && i < parts.Length; i++)
-            {
-                Transform t = go.transform.Find(parts[i]);
-                go = t == null ? null : t.gameObject;
-            }
-            return go ?? (parts.Length == 1 ? Engine.AllObjects().FirstOrDefault(g => g.name == path) : null);
+            GameObject go = Nth(Engine.Roots, parts[0]);
+            for (int i = 1; go != null && i < parts.Length; i++) go = Nth(go.transform.Cast<Transform>().Select(t => t.gameObject), parts[i]);
+            return go ?? (parts.Length == 1 ? Nth(Engine.AllObjects(), path) : null);
+        }
+
+        static GameObject Nth(System.Collections.Generic.IEnumerable<GameObject> objects, string part)
+        {
+            int h = part.LastIndexOf('#'), n = 1;
+            if (h < 0 || !int.TryParse(part.Substring(h + 1), out n)) { h = part.Length; n = 1; }
+            return objects.Where(g => g.name == part.Substring(0, h)).Skip(n - 1).FirstOrDefault();
         }
 
         static T Add<T>(string name) where T : Component

@@ -64,7 +64,7 @@ namespace CoreFramework
                 T c = t.gameObject.GetComponent<T>();
                 if (c) return c;
             }
-            return Engine.AllObjects().Select(g => g.GetComponent<T>()).FirstOrDefault(c => c);
+            return Resources.FindObjectsOfTypeAll<T>().FirstOrDefault();
         }
     }
 }

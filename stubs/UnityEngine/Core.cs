@@ -219,6 +219,11 @@ namespace UnityEngine
         public static void Quit() { Engine.QuitRequested = true; Debug.Log("Application.Quit"); }
     }
 
+    public sealed class Resources
+    {
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object { return Engine.AllObjects().SelectMany(g => g.GetComponents<T>()).ToArray(); }
+    }
+
     public sealed class Screen
     {
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
@@ -426,7 +431,7 @@ namespace UnityEngine
             for (float t = 0; t < seconds - 1e-4f; t += dt) Step(dt);
         }
 
-        /// <summary>What UnitySendMessage does: calls a method by name on the components of the named object.</summary>
+        /// <summary>What UnitySendMessage does: calls a method by name on the components of the named object, with the argument if it takes one (as UTF-8 bytes for a byte[]); an IEnumerator runs as a coroutine.</summary>
         public static bool SendMessage(string objectName, string method, string arg)
         {
             GameObject go = AllObjects().FirstOrDefault(g => g.name == objectName && g.activeInHierarchy);
@@ -434,9 +439,9 @@ namespace UnityEngine
             bool sent = false;
             foreach (Component c in go.components.ToList())
             {
-                MethodInfo m = Find(c.GetType(), method, arg == null ? 0 : 1);
+                MethodInfo m = (arg == null ? null : Find(c.GetType(), method, 1)) ?? Find(c.GetType(), method, 0);
                 if (m == null) continue;
-                Run(c, m, arg == null ? null : new object[] { arg });
+                Run(c, m, m.GetParameters().Length == 0 ? null : new object[] { m.GetParameters()[0].ParameterType == typeof(byte[]) ? System.Text.Encoding.UTF8.GetBytes(arg) : arg }, true);
                 sent = true;
             }
             if (!sent) Debug.LogError("SendMessage " + method + " has no receiver on " + objectName);
@@ -575,12 +580,12 @@ namespace UnityEngine
             }
         }
 
-        static void Run(Component c, MethodInfo m, object[] args)
+        static void Run(Component c, MethodInfo m, object[] args, bool sent = false)
         {
             try
             {
                 object r = m.Invoke(c, args);
-                if (r is IEnumerator e && c is MonoBehaviour mb && m.Name == "Start") mb.StartCoroutine(e);
+                if (r is IEnumerator e && c is MonoBehaviour mb && (sent || m.Name == "Start")) mb.StartCoroutine(e);
             }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
         }

@@ -22,7 +22,7 @@ namespace UnityEngine
             set { sharedMaterial = value; instanced = true; }
         }
 
-        public Material sharedMaterial { get; private set; }
+        public Material sharedMaterial { get; set; }
     }
 
     public sealed class Mesh : Object
@@ -116,10 +116,12 @@ namespace UnityEngine
             return stream.ToArray();
         }
 
-        /// <summary>Decodes a JPEG or PNG and takes its size.</summary>
+        /// <summary>Decodes a JPEG or PNG and takes its size; false for bytes it cannot decode.</summary>
         public bool LoadImage(byte[] data)
         {
-            ImageResult image = ImageResult.FromMemory(data, StbImageSharp.ColorComponents.RedGreenBlueAlpha);
+            ImageResult image;
+            try { image = ImageResult.FromMemory(data, StbImageSharp.ColorComponents.RedGreenBlueAlpha); }
+            catch (Exception) { return false; }
             byte[] d = image.Data;
             Resize(image.Width, image.Height);
             for (int i = 0; i < w * h; i++)

@@ -53,6 +53,12 @@ public class HostTests
         float before = Time.time;
         Commands.Run("wait 2");
         Assert.Equal(2, Time.time - before, 1);
+        Commands.Run("send USBService CheckIC now");
+        Commands.Run("wait 2");
+        Assert.Contains("Checking the device authorization", Commands.Run("show PIConfirmMessageViewManager"));
+        var answers = Answers();
+        Commands.Run("send USBService OnReciveReportData a.mp4,b.mp4");
+        Assert.Equal(new[] { HardwareInterface.ENUM_COMMAND_DEF.RSP_GET_FILE_LIST }, answers);
         Commands.Run("send NoSuchObject Foo");
         Assert.Contains(Engine.Logs, l => l.Contains("no object NoSuchObject"));
         Assert.StartsWith("error:", Commands.Run("fly away"));

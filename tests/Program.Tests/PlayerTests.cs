@@ -48,7 +48,10 @@ public class PlayerTests
         Assert.True(Active(Player) && Active("Canvas/Player/VideoPlayer") && !Active("Canvas/FileSystem"));
         Assert.Equal(Old, Get<Text>(View + "mTitle").text);
 
+        File.WriteAllText(Path.Combine(media, Photo), "broken");
         Open(Photo);
+        Assert.Equal(Photo, Get<Text>(View + "mTitle").text);
+        Assert.Contains("Error: Photo cannot be decoded: " + Path.Combine(media, Photo), Engine.Logs);
         Assert.IsAssignableFrom<PhotoDecoder>(MonoSingleton<DecoderManager>.Instance.GetCurrentDecoder());
         Assert.True(Active("Canvas/Player/PhotoPlayer") && !Active("Canvas/Player/VideoPlayer"));
     }
@@ -139,7 +142,10 @@ public class PlayerTests
     {
         Start();
         Open(Old);
+        Assert.False(Active(View + "ShareView") || Active(View + "_LandscapeTransform") || Active(View + "vesionObj"));
+        Assert.True(Active("Canvas/SwitchBar"));
         Commands.Run("click " + View + "mShareBtn");
+        Assert.True(Active(View + "ShareView"));
         Commands.Run("click " + View + "ShareView/panoShareTypeBtn");
         Commands.Run("click PIShareManager/SharePanel/FACEBOOK");
         Assert.Equal(Path.Combine(media, Old), ShareSDK.Records.Last().FilePath);

@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using Host;
 using HardwareInterface;
 using HardwareInterface.USB;
@@ -44,6 +45,7 @@ public class RenderingTests
             Assert.Equal(0.5f, BoardMaterial(i).GetTextureScale("_MainTex").x);
             Assert.Equal(0.5f * i, BoardMaterial(i).GetTextureOffset("_MainTex").x);
         }
+        Assert.Contains("PanoBoard1 shader=Unlit/AlphaRGB tex=4x2 scale=(0.5, 1) offset=(0.5, 0)", Commands.Run("show PanoBoardRenderMaterialManager"));
         Assert.NotSame(BoardMaterial(0), BoardMaterial(1));
 
         Texture2D[] yuv = { Tex(), Tex(), Tex() };
@@ -79,7 +81,8 @@ public class RenderingTests
     public void ReSetUVGivesEachBoardTheNativeMeshAndKeepsItForNoText()
     {
         UsbScene();
-        Boards.ReSetUV("PIPIPIPI calibration");
+        Commands.Run("send PanoBoardRenderMaterialManager ReSetUV PIPIPIPI calibration");
+        Assert.Contains("PanoBoard1 mesh=81 shader=Unlit/RGB ", Commands.Run("show PanoBoardRenderMaterialManager"));
         Mesh[] meshes = Boards._PanoBoards.Select(b => b.GetComponent<MeshFilter>().mesh).ToArray();
         for (int i = 0; i < 2; i++)
         {
@@ -138,9 +141,9 @@ public class RenderingTests
     {
         string dir = UsbScene();
         string media = Path.Combine(dir, "main", "media");
-        Directory.CreateDirectory(media);
+        Commands.Run("click Canvas/SwitchBar/Tab1");
+        Commands.Run("click Canvas/FileSystem/_BackButton");
         USBWebCamera camera = SceneBuilder.Find("CaptureCenter").GetComponent<USBWebCamera>();
-        camera.StartCamera();
         WebCamTexture[] cams = camera._WebCamTexture.ToArray();
         for (int i = 0; i < 2; i++)
         {
@@ -148,16 +151,18 @@ public class RenderingTests
             Assert.Same(cams[i], camera._Renderer[i].sharedMaterial.mainTexture);
         }
 
-        camera.CaptureRaw();
+        Commands.Run("click Canvas/Home/CaptureCenter/CaptureBtn");
+        Thread.Sleep(1000);
+        Commands.Run("click Canvas/Home/CaptureCenter/CaptureBtn");
         string[] files = Directory.GetFiles(media).OrderBy(f => f).ToArray();
-        Assert.Equal(2, files.Length);
-        for (int i = 0; i < 2; i++)
+        Assert.Equal(4, files.Length);
+        for (int i = 0; i < 4; i++)
         {
-            Assert.Matches(@"^\d{4}-\d\d-\d\d-\d\d-\d\d-\d\d_" + i + @"\.jpg$", Path.GetFileName(files[i]));
+            Assert.Matches(@"^\d{4}-\d\d-\d\d-\d\d-\d\d-\d\d_" + i % 2 + @"\.jpg$", Path.GetFileName(files[i]));
             Texture2D decoded = Tex();
             decoded.LoadImage(File.ReadAllBytes(files[i]));
-            Assert.Equal(cams[i].width, decoded.width);
-            Assert.Equal(cams[i].GetPixels()[0].b, decoded.GetPixels()[0].b, 1);
+            Assert.Equal(cams[i % 2].width, decoded.width);
+            Assert.Equal(cams[i % 2].GetPixels()[0].b, decoded.GetPixels()[0].b, 1);
         }
         Assert.NotEqual(File.ReadAllBytes(files[0]), File.ReadAllBytes(files[1]));
 

@@ -47,23 +47,23 @@ public class SettingsTests
         Engine.Step();
         Assert.Equal(new[] { "Photo Resolution", "Video Resolution", "EV", "Record Audio" }, Active<RZSettingScrollItemView>().Select(r => r._TitleText.text));
 
-        Him.GetConnectDevice().SetValueByCmd(CMD.REQ_SET_RECORDER_QUALITY, "1");
-        Open("Video Resolution");
+        Him.GetConnectDevice().SetValueByCmd(CMD.REQ_SET_RECORDER_QUALITY, "2");
+        Commands.Run("click Canvas/Settings/SettingPage/Content/SettingItem(Clone)#2/_ClickBtn");
         Assert.Equal("Video Resolution", Picker.mTitle.text);
         List<WTQualityItem> rows = Active<WTQualityItem>();
         Assert.Equal(new[] { "3840x1920", "2880x1440", "1920x960" }, rows.Select(r => r.mTitle.text));
-        Assert.Equal(new[] { false, true, false }, rows.Select(r => r.mToggle.isOn));
+        Assert.Equal(new[] { false, false, true }, rows.Select(r => r.mToggle.isOn));
 
         var answers = HostTests.Answers();
-        Tap(rows[2].mToggle);
-        Assert.Equal(new[] { false, false, true }, rows.Select(r => r.mToggle.isOn));
-        Assert.Equal(2, PISettingDeviceParser.GetIntValueByCmd(CMD.REQ_SET_RECORDER_QUALITY));
+        Commands.Run("click Canvas/Settings/OptionView/mItemRoot/QualityItem(Clone)#2/mToggle");
+        Assert.Equal(new[] { false, true, false }, rows.Select(r => r.mToggle.isOn));
+        Assert.Equal(1, PISettingDeviceParser.GetIntValueByCmd(CMD.REQ_SET_RECORDER_QUALITY));
         Assert.Equal(new[] { CMD.RSP_SET_RECORDER_QUALITY }, answers);
 
         Picker.mCloseBtn.Press();
         Assert.False(Picker.gameObject.activeSelf);
         Open("Video Resolution");
-        Assert.Equal(new[] { false, false, true }, Active<WTQualityItem>().Select(r => r.mToggle.isOn));
+        Assert.Equal(new[] { false, true, false }, Active<WTQualityItem>().Select(r => r.mToggle.isOn));
         Commands.Run("back");
         Assert.False(Picker.gameObject.activeSelf);
         Assert.DoesNotContain(Engine.Logs, l => l.StartsWith("Exception"));
@@ -107,20 +107,24 @@ public class SettingsTests
         Start("usb", HostTests.NewDataDir());
         Commands.Run("click Canvas/SwitchBar/Tab2");
         Engine.Step();
-        Assert.Equal("3840x1920", SceneBuilder.Find("Canvas/Settings/Quality0").GetComponent<WTQualityItem>().mTitle.text);
+        const string Photo = "Canvas/Settings/setting_photo_resolution/", Video = "Canvas/Settings/setting_video_resolution/";
+        Assert.Equal("3840x1920", SceneBuilder.Find(Photo + "Quality0").GetComponent<WTQualityItem>().mTitle.text);
         var answers = HostTests.Answers();
-        Commands.Run("click Canvas/Settings/Quality0/mToggle");
-        Assert.True(SceneBuilder.Find("Canvas/Settings/Quality0/mToggle").GetComponent<USBToggle>().isOn);
+        Commands.Run("click " + Photo + "Quality0/mToggle");
+        Commands.Run("click " + Video + "Quality1/mToggle");
         Assert.Equal(0, PISettingDeviceParser.GetIntValueByCmd(CMD.REQ_SET_PHOTO_QUALITY));
-        Assert.Equal(new[] { CMD.RSP_SET_PHOTO_QUALITY }, answers);
+        Assert.Equal(1, PISettingDeviceParser.GetIntValueByCmd(CMD.REQ_SET_RECORDER_QUALITY));
+        Assert.Equal(new[] { CMD.RSP_SET_PHOTO_QUALITY, CMD.RSP_SET_RECORDER_QUALITY }, answers);
 
-        WTQualityItem row = SceneBuilder.Find("Canvas/Settings/Quality1").GetComponent<WTQualityItem>();
+        WTQualityItem row = SceneBuilder.Find(Photo + "Quality1").GetComponent<WTQualityItem>();
         row.mItem = new SettingPageConfig.SettingItem { _Title = "setting_photo_resolution", _EnumCmdReq = CMD.RSP_UNUSED };
-        Commands.Run("click Canvas/Settings/Quality1/mToggle");
+        Commands.Run("click " + Photo + "Quality1/mToggle");
         Assert.True(row.mToggle.isOn);
         Assert.True(row.mToggle._Mark.activeSelf);
+        Assert.False(SceneBuilder.Find(Photo + "Quality0/mToggle").GetComponent<USBToggle>().isOn);
+        Assert.True(SceneBuilder.Find(Video + "Quality1/mToggle").GetComponent<USBToggle>().isOn);
         Assert.Equal(0, PISettingDeviceParser.GetIntValueByCmd(CMD.REQ_SET_PHOTO_QUALITY));
-        Assert.Single(answers);
+        Assert.Equal(2, answers.Count);
         Assert.DoesNotContain(Engine.Logs, l => l.StartsWith("Exception"));
     }
 
