@@ -50,6 +50,12 @@ public class HostTests
         string screen = Commands.Run("show Canvas");
         Assert.Contains("FileSystem", screen);
         Assert.DoesNotContain("Home", screen);
+        Commands.Run("send USBService CheckIC now");
+        Engine.RunFor(2);
+        Assert.Contains("Checking the device authorization", Commands.Run("show PIConfirmMessageViewManager"));
+        var answers = Answers();
+        Commands.Run("send USBService OnReciveReportData a.mp4,b.mp4");
+        Assert.Equal(new[] { HardwareInterface.ENUM_COMMAND_DEF.RSP_GET_FILE_LIST }, answers);
         Commands.Run("send NoSuchObject Foo");
         Assert.Contains(Engine.Logs, l => l.Contains("no object NoSuchObject"));
         Assert.StartsWith("error:", Commands.Run("fly away"));
