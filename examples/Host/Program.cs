@@ -32,12 +32,14 @@ namespace Host
                 if (waitLeft <= 0 && lines.TryTake(out line))
                 {
                     string[] w = line.Trim().Split(' ');
+                    string output = "";
                     try
                     {
                         if (w[0] == "wait" && w.Length > 1) waitLeft = float.Parse(w[1], System.Globalization.CultureInfo.InvariantCulture);
-                        else Console.Write(Commands.Run(line));
+                        else output = Commands.Run(line);
                     }
-                    catch (Exception e) { Console.WriteLine("error: " + e.Message); }
+                    catch (Exception e) { output = "error: " + e.Message; }
+                    if (output != "") Console.WriteLine(output.TrimEnd('\n'));
                     continue;
                 }
                 if (waitLeft <= 0 && lines.IsCompleted) break;
