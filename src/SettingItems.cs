@@ -64,7 +64,8 @@ public class WTQualityItem : UIView
     {
         base.Start();
         mTitle.SetLocalizationName(mOptionItem._Name);
-        // Runs before the toggle's own Start, which shows the row as its start value says.
-        mToggle._InitIsOn = mToggle.isOn;
+        // Runs before the toggle's own Start, which shows the row as its start value says: on when
+        // the device's stored value is the row's.
+        mToggle._InitIsOn = mToggle.isOn || PISettingDeviceParser.GetIntValueByCmd(mCmd) == mValue;
     }
 }

@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.Networking;
 using System.Text;
+using HardwareInterface;
 using HardwareInterface.YJ;
 
 /// <summary>
@@ -109,13 +110,13 @@ public class YJServiceManager : ServiceManagerBase
             // back as an acknowledgement before the report is dispatched.
             if (bytesRead < StateObject.BufferSize)
             {
+                isServerDateIn = true;
                 socket.BeginSend(Encoding.ASCII.GetBytes("kendie"), 0, "kendie".Length, 0, ar =>
                {
                    socket.EndSend(ar);
                }, null);
                 //该server收到的信息
                 NotifyReceiveReprot(Encoding.ASCII.GetBytes(state.sb.ToString()));
-                isServerDateIn = true;
             }else
                 socket.BeginReceive(state.buffer, 0, StateObject.BufferSize, 0, new AsyncCallback(ReadCallBack), state);
         }
@@ -247,6 +248,18 @@ public class YJServiceManager : ServiceManagerBase
     /// </summary>
     public void Update()
     {
+        // A report while offline means the camera is there: connect as USB/RZ do, then check the
+        // licence and fetch the calibration.
+        if (isServerDateIn)
+        {
+            isServerDateIn = false;
+            if (!MonoSingleton<HardwareInterfaceManager>.Instance.IsOnline())
+            {
+                mYJService.GetCmd<RSP_SEARCH_DEVICE_CMD>().ProcessRsp(new IOMsg());
+                HardwareInterface.YJ.YJService.VerifyDevice();
+                GetUVAndSave();
+            }
+        }
         //发送指令
         if (!SendingCmd)
         {

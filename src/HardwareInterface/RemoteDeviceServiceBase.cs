@@ -202,15 +202,20 @@ namespace HardwareInterface
             {
                 HardwareInterfaceManager.Instance.GetConnectDevice().SetValueByCmd(_Cmd - 1, m.GetValues());
             }
+            ATrace.Log("ProcessRsp " + _Cmd + (m != null ? " stored " + (_Cmd - 1) + " = " + string.Join(",", m.GetValues()) : ""));
             Send(this);
         }
     }
 
-    /// <summary>A found device: online, then RSP_CONNECT_DEVICE_CMD is broadcast.</summary>
+    /// <summary>A found device: connected (a new one if there is none), online, then RSP_CONNECT_DEVICE_CMD is broadcast.</summary>
     public class RSP_SEARCH_DEVICE_CMD : CmdBase
     {
         public override void ProcessRsp(object msg)
         {
+            if (HardwareInterfaceManager.Instance.GetConnectDevice() == null)
+            {
+                HardwareInterfaceManager.Instance.GetLocalDeviceService().SetConnectDevice(new ConnectDevice());
+            }
             HardwareInterfaceManager.Instance.SetOnline(true, false);
             Send(new RSP_CONNECT_DEVICE_CMD());
         }

@@ -108,14 +108,17 @@ public class SettingsTests
         Commands.Run("click Canvas/SwitchBar/Tab2");
         Engine.Step();
         Assert.Equal("3840x1920", SceneBuilder.Find("Canvas/Settings/Quality0").GetComponent<WTQualityItem>().mTitle.text);
+        Assert.Contains("Quality1\n    mToggle [on]", Commands.Run("show Canvas/Settings"));
         var answers = HostTests.Answers();
         Commands.Run("click Canvas/Settings/Quality0/mToggle");
         Assert.True(SceneBuilder.Find("Canvas/Settings/Quality0/mToggle").GetComponent<USBToggle>().isOn);
         Assert.Equal(0, PISettingDeviceParser.GetIntValueByCmd(CMD.REQ_SET_PHOTO_QUALITY));
         Assert.Equal(new[] { CMD.RSP_SET_PHOTO_QUALITY }, answers);
+        Assert.Contains("ProcessRsp RSP_SET_PHOTO_QUALITY stored REQ_SET_PHOTO_QUALITY = 0", Engine.Logs);
 
         WTQualityItem row = SceneBuilder.Find("Canvas/Settings/Quality1").GetComponent<WTQualityItem>();
         row.mItem = new SettingPageConfig.SettingItem { _Title = "setting_photo_resolution", _EnumCmdReq = CMD.RSP_UNUSED };
+        Commands.Run("click Canvas/Settings/Quality1/mToggle");
         Commands.Run("click Canvas/Settings/Quality1/mToggle");
         Assert.True(row.mToggle.isOn);
         Assert.True(row.mToggle._Mark.activeSelf);

@@ -34,13 +34,13 @@ public class YJTests : IDisposable
         lock (Engine.Logs) return Engine.Logs.Any(l => l.Contains(text));
     }
 
-    // Frames of 1/30 s game time, 10 ms of real time each: the app's 1 s command timeout leaves the camera 300 ms.
+    // Frames paced in real time, as the start runs them: the app's timeouts leave the camera at least their length.
     static void Until(Func<bool> done, float seconds = 10)
     {
         for (float t = 0; t < seconds && !done(); t += 1f / 30)
         {
             Engine.Step(1f / 30);
-            Thread.Sleep(10);
+            Thread.Sleep(33);
         }
         Assert.True(done());
     }
@@ -51,12 +51,11 @@ public class YJTests : IDisposable
         Until(() => Time.time >= end - 1e-3f, seconds + 1);
     }
 
-    void Connect()
+    void Connect(string calibration = null)
     {
-        camera = new YJCamera(null);
-        Hub.GetRemoteDeviceService().GetCmd<RSP_SEARCH_DEVICE_CMD>().ProcessRsp(new IOMsg());
-        Engine.Step();
-        Assert.True(Hub.IsOnline());
+        camera = new YJCamera(calibration);
+        Assert.Equal("kendie", camera.Push("current.mode:Video"));
+        Until(() => Hub.IsOnline() && Logged("ProcessRsp RSP_SET_VIDEO_MODE"));
     }
 
     int Sent(string request)
@@ -104,7 +103,7 @@ public class YJTests : IDisposable
     }
 
     [Fact]
-    public void J18_KeepAliveEveryTwoSecondsThenOfflineWhenTheCameraStopsAnswering()
+    public void J18_KeepAliveEveryTwoSecondsThenOfflineWhenTheCameraStopsAnsweringAndOnlineAgainOnItsReport()
     {
         Connect();
         Run(5);
@@ -114,36 +113,42 @@ public class YJTests : IDisposable
         camera.SetAnswering(false);
         Until(() => !Hub.IsOnline());
         Assert.Null(Hub.GetConnectDevice());
+
+        camera.SetAnswering(true);
+        Assert.Equal("kendie", camera.Push("status.camera.working:On"));
+        Until(() => Hub.IsOnline() && Logged("ProcessRsp RSP_RECORD_STATUS"));
+        Assert.Equal(1, Hub.GetConnectDevice().GetValueByCmd<int>(ENUM_COMMAND_DEF.REQ_RECORD_STATUS, 0));
+        Assert.False(Logged("NullReferenceException"));
     }
 
     [Fact]
-    public void J19_TheLicenceCheckRefuses()
+    public void J19_TheLicenceCheckOnConnectRefusesOnce()
     {
-        YJService._VerifyFinish = false;
-        YJService.VerifyDevice();
-        Until(() => YJService._VerifyFinish);
-        Engine.Step();
+        string unauthorized = Singleton<LocalizationConfig>.Instance.GetStringByName("app_unauthorized_user");
+        Func<int> dialogs = () => Commands.Run("show").Split(unauthorized).Length - 1;
+        Connect();
+        Until(() => dialogs() > 0);
+        Run(1);
+        Assert.Equal(1, dialogs());
         Assert.False(YJService._VerifySucc);
-        Assert.Contains(Singleton<LocalizationConfig>.Instance.GetStringByName("app_unauthorized_user"), Commands.Run("show"));
     }
 
     [Fact]
-    public void J20_CalibrationIsFetchedStrippedAndAppliedOnlyWithTheMarker()
+    public void J20_CalibrationIsFetchedOnConnectStrippedAndAppliedOnlyWithTheMarker()
     {
         string calibration = Path.Combine(HostTests.NewDataDir(), "ut_calibration.data");
-        camera = new YJCamera(calibration);
-        YJServiceManager manager = UnityEngine.Object.FindObjectOfType<YJServiceManager>();
         Func<Mesh[]> meshes = () => MonoSingleton<PanoBoardRenderMaterialManager>.Instance._PanoBoards.Select(b => b.GetComponent<MeshFilter>().mesh).ToArray();
         Mesh[] before = meshes();
-        File.WriteAllText(calibration, "no marker\r\n");
-        manager.GetUVAndSave();
-        Until(() => Logged("参数错误"));
-        Assert.Equal(before, meshes());
-
         File.WriteAllText(calibration, "\r\n\r\n0.5 PIPIPIPI 0.25\r\n");
-        manager.GetUVAndSave();
+        Connect(calibration);
         Until(() => meshes().All(m => m != null && !before.Contains(m)));
         Assert.True(Logged("Strip Head CR") && Logged("Strip End CR"));
+
+        before = meshes();
+        File.WriteAllText(calibration, "no marker\r\n");
+        UnityEngine.Object.FindObjectOfType<YJServiceManager>().GetUVAndSave();
+        Until(() => Logged("参数错误"));
+        Assert.Equal(before, meshes());
     }
 
     [Fact]
