@@ -109,12 +109,14 @@ public class SettingsTests
         Engine.Step();
         const string Photo = "Canvas/Settings/setting_photo_resolution/", Video = "Canvas/Settings/setting_video_resolution/";
         Assert.Equal("3840x1920", SceneBuilder.Find(Photo + "Quality0").GetComponent<WTQualityItem>().mTitle.text);
+        Assert.Contains("Quality1\n  mToggle [on]", Commands.Run("show " + Photo + "Quality1"));
         var answers = HostTests.Answers();
         Commands.Run("click " + Photo + "Quality0/mToggle");
         Commands.Run("click " + Video + "Quality1/mToggle");
         Assert.Equal(0, PISettingDeviceParser.GetIntValueByCmd(CMD.REQ_SET_PHOTO_QUALITY));
         Assert.Equal(1, PISettingDeviceParser.GetIntValueByCmd(CMD.REQ_SET_RECORDER_QUALITY));
         Assert.Equal(new[] { CMD.RSP_SET_PHOTO_QUALITY, CMD.RSP_SET_RECORDER_QUALITY }, answers);
+        Assert.Contains("ProcessRsp RSP_SET_PHOTO_QUALITY stored REQ_SET_PHOTO_QUALITY = 0", Engine.Logs);
 
         WTQualityItem row = SceneBuilder.Find(Photo + "Quality1").GetComponent<WTQualityItem>();
         row.mItem = new SettingPageConfig.SettingItem { _Title = "setting_photo_resolution", _EnumCmdReq = CMD.RSP_UNUSED };
