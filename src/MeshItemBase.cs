@@ -51,7 +51,7 @@ public class MeshItemBase : MonoBehaviour
 
     public void Show(bool isShow)
     {
-        transform.SetActive(isShow);
+        gameObject.SetActive(isShow);
     }
 
     public void Show()

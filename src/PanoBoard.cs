@@ -67,6 +67,7 @@ public class PanoBoard : MeshItemBase
 		else if (texMode == PanoBoardRenderMaterialManager.EPANOTEXTUREMODE.EPM_YUV)
 		{
 			// YUV mode expects texArr to hold three planes in the order Y, U, V.
+			_IsTwoDevice = false;
 			SetMaterialParam(texArr[0], "_MainTex");
 			SetMaterialParam(texArr[1], "_MainTexU");
 			SetMaterialParam(texArr[2], "_MainTexV");

@@ -25,10 +25,21 @@ public abstract class PIBasePlayerController : UIController
     /// <summary>The next file of the list that is of the current file's type, from the start after the last.</summary>
     public void PlayNext()
     {
+        PlayBy(1);
+    }
+
+    /// <summary>The previous file of the list that is of the current file's type, from the end before the first.</summary>
+    public void PlayPre()
+    {
+        PlayBy(-1);
+    }
+
+    void PlayBy(int step)
+    {
         int next = _CurrentIndex;
         do
         {
-            next = (next + 1) % _Files.Count;
+            next = (next + step + _Files.Count) % _Files.Count;
         }
         while (_Files[next].getType() != _CurFile.getType());
         InitAndPlay(_Files, next, _LocationFlags);

@@ -36,8 +36,7 @@ public class RZFileEditView : CoreFramework.UIViewSingleton<RZFileEditView>
         _DeleteBtn.onClick.RemoveAllListeners();
         _ShareBtn.onClick.RemoveAllListeners();
 
-        // Calls base.Start, not base.OnDestroy, during teardown.
-        base.Start();
+        base.OnDestroy();
     }
     #endregion
 

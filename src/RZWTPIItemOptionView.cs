@@ -91,6 +91,9 @@ public class RZWTPIItemOptionView : CoreFramework.UIView
 
 		gameObject.SetActive(true);
 		// Clears the old options but keeps the child named "Top".
+		QualityPrefabeArr.Clear();
+		EVPrefabArr.Clear();
+		AudioPrefabArr.Clear();
 		foreach (Transform child in mItemRoot)
 		{
 			if (child.name != "Top"){
@@ -125,8 +128,6 @@ public class RZWTPIItemOptionView : CoreFramework.UIView
                     itemView.mToggle.isOn = true;
                 }
 
-                // The lists are never cleared, so each opening appends rows and keeps destroyed
-                // ones.
                 QualityPrefabeArr.Add(itemView);       
             }
 

@@ -57,8 +57,8 @@ public class SGPCPlayerView : PIPlayerView
             avproDc = MonoSingleton<DecoderManager>.Instance.GetCurrentDecoder() as AVProMediaPlayerCtrl;
             yield return 0;
         }
-        // With no saved key GetFloat returns 0, so the first run starts muted.
-        float _value = PlayerPrefs.GetFloat("sliderValue");
+        // With no saved key the first run starts at full volume.
+        float _value = PlayerPrefs.GetFloat("sliderValue", 1f);
         avproDc._mediaPlayer.Control.SetVolume(_value);
         Debug.LogError("_Slider.value->" + _Slider.value);
         // Setting the slider fires OnSliderValueChanged, which writes the same value back to
@@ -131,6 +131,7 @@ public class SGPCPlayerView : PIPlayerView
         closeBtn.onClick.RemoveAllListeners();
         operationBtn.onClick.RemoveAllListeners();
         mBackBtn.onClick.RemoveAllListeners();
+        _Slider.onValueChanged.RemoveListener(OnSliderValueChanged);
     }
 
     public override void UpdateUI(List<HardwareInterface.RawFile> listFile, HardwareInterface.RawFile file, HardwareInterface.RawFile.LocationFlags location)
@@ -201,9 +202,15 @@ public class SGPCPlayerView : PIPlayerView
         CoreFramework.Bool_Base_Msg.Send<V2V_ShowHideSwitchBar>(false);
     }
 
+    /// <summary>
+    /// Swaps the reference resolution back so its long side is vertical: 1920x1080 becomes 1080x1920.
+    /// </summary>
     private void SetPortrait()
     {
         mIsPortrit = true;
+        float x = gameObject.GetComponentInParent<CanvasScaler>().referenceResolution.x;
+        float y = gameObject.GetComponentInParent<CanvasScaler>().referenceResolution.y;
+        gameObject.GetComponentInParent<CanvasScaler>().referenceResolution = new Vector2(Mathf.Min(x, y), Mathf.Max(x, y));
         _VideoPlayerBarRectTransform.gameObject.SetActive(true);
         _LandscapeTransform.gameObject.SetActive(false);
         _PortraitTransform.gameObject.SetActive(true);
@@ -350,24 +357,27 @@ public class SGPCPlayerView : PIPlayerView
         // Both buttons are locked while the clip changes, so repeated clicks cannot start
         // overlapping switches.
         this.ControllerInstance<PIPlayerController>()._ActivePlayerController.Stop();
-        StartCoroutine(DelayButton());
+        StartCoroutine(DelayButton(false));
     }
     protected override void OnNextBtn()
     {
         mPreBtn.interactable = false;
         mNextBtn.interactable = false;
         this.ControllerInstance<PIPlayerController>()._ActivePlayerController.Stop();
-        StartCoroutine(DelayButton());
+        StartCoroutine(DelayButton(true));
 
     }
     /// <summary>
-    /// Both previous and next end up in PlayNext. Waits 0.5 s after Stop, then 0.3 s more before
-    /// the buttons unlock.
+    /// Plays the next or the previous clip 0.5 s after Stop, then waits 0.3 s more before the
+    /// buttons unlock.
     /// </summary>
-    IEnumerator DelayButton()
+    IEnumerator DelayButton(bool isNext)
     {
         yield return new WaitForSeconds(0.5f);
-        this.ControllerInstance<PIPlayerController>()._ActivePlayerController.PlayNext();
+        if (isNext)
+            this.ControllerInstance<PIPlayerController>()._ActivePlayerController.PlayNext();
+        else
+            this.ControllerInstance<PIPlayerController>()._ActivePlayerController.PlayPre();
         yield return new WaitForSeconds(0.3f);
         mNextBtn.interactable = true;
         mPreBtn.interactable = true;
@@ -387,9 +397,12 @@ public class SGPCPlayerView : PIPlayerView
     void OnSliderValueChanged(float f)
     {
         AVProMediaPlayerCtrl avproDc = MonoSingleton<DecoderManager>.Instance.GetCurrentDecoder() as AVProMediaPlayerCtrl;
-        // Assumes a video decoder is current; it is once VideoVolume has finished.
-        avproDc._mediaPlayer.m_Volume = _Slider.value;
-        avproDc._mediaPlayer.Control.SetVolume(avproDc._mediaPlayer.m_Volume);
+        // With no video decoder current (none yet, or a photo) the value is only kept.
+        if (avproDc != null)
+        {
+            avproDc._mediaPlayer.m_Volume = _Slider.value;
+            avproDc._mediaPlayer.Control.SetVolume(avproDc._mediaPlayer.m_Volume);
+        }
         float _seliderValue = _Slider.value;
         PlayerPrefs.SetFloat("sliderValue", _seliderValue);
         PlayerPrefs.Save();

@@ -29,7 +29,7 @@ public class USBFileEditView : UIViewSingleton<USBFileEditView>
 		_SelectBtn.onClick.RemoveAllListeners();
 		_DeleteBtn.onClick.RemoveAllListeners();
 		_ShareBtn.onClick.RemoveAllListeners();
-		base.Start();
+		base.OnDestroy();
 
 	}
 

@@ -17,14 +17,14 @@ public class USBToggle : Toggle
 	protected override void Start()
 	{
 		base.Start();
-		// The listener is added before isOn is set below, so the start value also runs OnToggle
-		// and hides the target graphic when on.
+		// The listener is added before isOn is set below, so a changed start value also runs
+		// OnToggle; a toggle already on runs it directly and hides the target graphic.
 		onValueChanged.AddListener(OnToggle);
 		if (_InitIsOn)
 		{
 			isOn = true;
 			Select();
-			_Mark.SetActive(true);
+			OnToggle(true);
 		}
 		else
 		{

@@ -107,7 +107,8 @@ public class YJServiceManager : ServiceManagerBase
             state.sb.Append(Encoding.ASCII.GetString(state.buffer, 0, bytesRead));
             // A read shorter than the buffer is taken as the end of the report. A report that is
             // an exact multiple of 1024 bytes waits for a further read. The reply text is sent
-            // back as an acknowledgement before the report is dispatched.
+            // back as an acknowledgement before the report is dispatched, and the next read waits
+            // for a further report on the same connection.
             if (bytesRead < StateObject.BufferSize)
             {
                 isServerDateIn = true;
@@ -117,8 +118,14 @@ public class YJServiceManager : ServiceManagerBase
                }, null);
                 //该server收到的信息
                 NotifyReceiveReprot(Encoding.ASCII.GetBytes(state.sb.ToString()));
-            }else
-                socket.BeginReceive(state.buffer, 0, StateObject.BufferSize, 0, new AsyncCallback(ReadCallBack), state);
+                state.sb.Length = 0;
+            }
+            socket.BeginReceive(state.buffer, 0, StateObject.BufferSize, 0, new AsyncCallback(ReadCallBack), state);
+        }
+        else
+        {
+            // The camera closed the connection, or the read failed.
+            socket.Close();
         }
     }
     #region 发送指令部分
@@ -140,16 +147,29 @@ public class YJServiceManager : ServiceManagerBase
 
     private static void StartReceive()
     {
-        clientSocket.BeginReceive(buffer, 0, bufferSize, SocketFlags.None, Received, null);
+        clientSocket.BeginReceive(buffer, 0, bufferSize, SocketFlags.None, Received, clientSocket);
     }
 
     /// <summary>
     /// The response is complete only when the camera closes the connection, because a zero-byte
-    /// read ends it. Until then every chunk is appended and another read is started.
+    /// read ends it. Until then every chunk is appended and another read is started. A read on a
+    /// socket that a timeout closed, or that a newer command replaced, ends there.
     /// </summary>
     private static void Received(IAsyncResult ar)
     {
-        int bytesReceived = clientSocket.EndReceive(ar);
+        var socket = (Socket)ar.AsyncState;
+        int bytesReceived;
+        try
+        {
+            bytesReceived = socket.EndReceive(ar);
+        }
+        catch (Exception ex)
+        {
+            Debug.LogError(ex.Message.ToString());
+            return;
+        }
+        if (socket != clientSocket)
+            return;
         if (bytesReceived > 0)
         {
             sb.Append(Encoding.ASCII.GetString(buffer, 0, bytesReceived));
@@ -191,8 +211,9 @@ public class YJServiceManager : ServiceManagerBase
         {
             Debug.Log("------------------------------------------------OnTimeout disconnect");
             clientSocket.Disconnect(true);
-            clientSocket.Close();
         }
+        // A connect still pending is closed too, so its late callback ends on this socket.
+        clientSocket.Close();
     }
 
     public static void SocketSend(byte[] bytes)
@@ -201,10 +222,18 @@ public class YJServiceManager : ServiceManagerBase
         // One-second timeout. Update cancels this timer before the next send, and OnTimeout just
         // frees the queue slot by closing the socket.
         MonoSingleton<TimerManager>.Instance.AddTimer<YJServiceManager>(1, OnTimeout);
-        clientSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-        clientSocket.BeginConnect(ipEndPoint, ar =>
+        var socket = clientSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+        socket.BeginConnect(ipEndPoint, ar =>
         {
-            clientSocket.EndConnect(ar);
+            try
+            {
+                socket.EndConnect(ar);
+            }
+            catch (Exception ex)
+            {
+                Debug.LogError(ex.Message.ToString());
+                return;
+            }
             StartSend(bytes);
         }, null);
     }

@@ -96,6 +96,7 @@ namespace Host
                 if (c is Toggle t) sb.Append(t.isOn ? " [on]" : " [off]");
                 if (c is Slider s) sb.Append(" =").Append(s.value.ToString(CultureInfo.InvariantCulture));
                 if (c is InputField f && !string.IsNullOrEmpty(f.text)) sb.Append(" '").Append(f.text).Append('\'');
+                if (c is CanvasScaler cs) sb.Append(" ref=").Append(cs.referenceResolution);
                 if (c is Renderer r && r.sharedMaterial is Material m)
                     sb.Append(" shader=").Append(m.shader?.name).Append(" tex=").Append(m.mainTexture ? m.mainTexture.width + "x" + m.mainTexture.height : "none")
                       .Append(" scale=").Append(m.GetTextureScale("_MainTex")).Append(" offset=").Append(m.GetTextureOffset("_MainTex"));

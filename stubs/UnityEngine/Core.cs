@@ -84,6 +84,8 @@ namespace UnityEngine
             return co;
         }
 
+        public void StopAllCoroutines() { Engine.coroutines.RemoveAll(c => c.owner == this); }
+
         public void Invoke(string methodName, float time)
         {
             Engine.invokes.Add(new Engine.PendingInvoke { target = this, method = methodName, at = Engine.time + time });
@@ -264,7 +266,7 @@ namespace UnityEngine
 
     public sealed class Coroutine : IEnumerator
     {
-        readonly MonoBehaviour owner;
+        internal readonly MonoBehaviour owner;
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object wait;
         internal float resumeAt;

@@ -11,7 +11,7 @@ using Xunit;
 
 public class PlayerTests
 {
-    const string Old = "2024_01_05_13_07_09.mp4", New = "2024_01_06_09_30_00.mp4", Photo = "2024_01_06_10_00_00.jpg";
+    const string Old = "2024_01_05_13_07_09.mp4", New = "2024_01_06_09_30_00.mp4", Photo = "2024_01_06_10_00_00.jpg", Newest = "2024_01_07_08_00_00.mp4";
     const string Player = "Canvas/Player/PlayerView", View = Player + "/";
     string media;
 
@@ -20,7 +20,7 @@ public class PlayerTests
         dataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "program-tests", Path.GetRandomFileName());
         media = Path.Combine(dataDir, "main", "media");
         Directory.CreateDirectory(media);
-        foreach (string name in new[] { Old, New }) File.WriteAllText(Path.Combine(media, name), name);
+        foreach (string name in new[] { Old, New, Newest }) File.WriteAllText(Path.Combine(media, name), name);
         File.WriteAllBytes(Path.Combine(media, Photo), new Texture2D(4, 2, TextureFormat.RGBA32, false).EncodeToJPG());
         SceneBuilder.Build("usb", dataDir);
         Engine.Step();
@@ -61,6 +61,8 @@ public class PlayerTests
     {
         string dataDir = Start();
         Open(Old);
+        Engine.Step();
+        Assert.Equal(1f, Decoder()._mediaPlayer.Control.GetVolume());
         Commands.Run("set " + View + "_Slider 0.4");
         Assert.Equal(0.4f, Decoder()._mediaPlayer.Control.GetVolume(), 3);
 
@@ -70,6 +72,10 @@ public class PlayerTests
         Engine.Step();
         Assert.Equal(0.4f, Decoder()._mediaPlayer.Control.GetVolume(), 3);
         Assert.Equal(0.4f, Get<Slider>(View + "_Slider").value, 3);
+
+        Open(Photo);
+        Commands.Run("set " + View + "_Slider 0.6");
+        Assert.Equal(0.6f, PlayerPrefs.GetFloat("sliderValue", 1f), 3);
     }
 
     [Fact]
@@ -84,7 +90,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void NextStopsThenPlaysTheNextClipAfterTheDelay()
+    public void NextAndPreviousStopThenPlayTheirClipAfterTheDelay()
     {
         Start();
         Open(New);
@@ -96,6 +102,10 @@ public class PlayerTests
         Assert.True(Decoder()._mediaPlayer.Control.IsPlaying());
         Engine.RunFor(0.35f);
         Assert.True(Get<Button>(View + "mNextBtn").interactable);
+
+        Commands.Run("click " + View + "mPreBtn");
+        Engine.RunFor(0.5f);
+        Assert.Equal(Path.Combine(media, New), Decoder()._mediaPlayer.m_VideoPath);
     }
 
     [Fact]
@@ -110,6 +120,7 @@ public class PlayerTests
         Commands.Run("rotate Portrait");
         Engine.Step();
         Assert.True(Active(View + "_PortraitTransform") && !Active(View + "_LandscapeTransform") && Active("Canvas/SwitchBar"));
+        Assert.Equal("(1080, 1920)", Get<CanvasScaler>("Canvas").referenceResolution.ToString());
         Commands.Run("click " + View + "mUpsideToggle");
         Material board = PanoBoardRenderMaterialManager.Instance._PanoBoards[0].GetComponent<Renderer>().sharedMaterial;
         Assert.Equal(new Vector2(-0.5f, -1), board.GetTextureScale("_MainTex"));

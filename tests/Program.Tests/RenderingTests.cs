@@ -61,6 +61,9 @@ public class RenderingTests
             Assert.Equal(1f, BoardMaterial(i).GetTextureScale("_MainTex").x);
             Assert.Equal(0f, BoardMaterial(i).GetTextureOffset("_MainTex").x);
         }
+        Boards.ShowFrame(yuv);
+        Assert.Equal(new Vector2(0.5f, 1), BoardMaterial(1).GetTextureScale("_MainTex"));
+        Assert.Equal(new Vector2(0.5f, 0), BoardMaterial(1).GetTextureOffset("_MainTex"));
 
         Boards.SetShowMode(Mode.PRERENDERTEXTURE);
         Boards.ShowFrame(frame);
@@ -80,7 +83,7 @@ public class RenderingTests
     public void ReSetUVGivesEachBoardTheNativeMeshAndKeepsItForNoText()
     {
         UsbScene();
-        Commands.Run("send PanoBoardRenderMaterialManager ReSetUV PIPIPIPI calibration");
+        Commands.Run("send USBService OnReadSPI PIPIPIPI calibration");
         Assert.Contains("PanoBoard1 mesh=81 shader=Unlit/RGB ", Commands.Run("show PanoBoardRenderMaterialManager"));
         Mesh[] meshes = Boards._PanoBoards.Select(b => b.GetComponent<MeshFilter>().mesh).ToArray();
         for (int i = 0; i < 2; i++)

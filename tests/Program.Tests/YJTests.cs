@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 using CoreFramework;
 using HardwareInterface;
@@ -100,6 +102,18 @@ public class YJTests : IDisposable
         Assert.Equal("kendie", camera.Push("filelist:2024_0105_130709.mp4"));
         Until(() => dispatched.Count == 4);
         Assert.Equal(new[] { ENUM_COMMAND_DEF.RSP_SET_VIDEO_MODE, ENUM_COMMAND_DEF.RSP_RECORD_STATUS, ENUM_COMMAND_DEF.RSP_RECORD_STATUS, ENUM_COMMAND_DEF.RSP_GET_FILE_LIST }, dispatched);
+
+        using (TcpClient client = new TcpClient("127.0.0.1", 12345) { ReceiveTimeout = 5000 })
+        {
+            NetworkStream stream = client.GetStream();
+            byte[] ack = new byte[6];
+            for (int i = 1; i <= 2; i++)
+            {
+                stream.Write(Encoding.ASCII.GetBytes("status.camera.capacity:" + i));
+                Assert.Equal("kendie", Encoding.ASCII.GetString(ack, 0, stream.Read(ack, 0, 6)));
+            }
+        }
+        Until(() => dispatched.Count == 6);
     }
 
     [Fact]

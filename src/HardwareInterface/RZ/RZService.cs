@@ -264,7 +264,7 @@ namespace HardwareInterface.RZ
         /// <param name="s"></param>
         public void OnReadSPI(string s)
         {
-            string fuckIns = string.Empty;
+            string fuckIns = s;
             MonoSingleton<PanoBoardRenderMaterialManager>.Instance.ReSetUV(fuckIns);
         }
 

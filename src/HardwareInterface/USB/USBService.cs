@@ -287,7 +287,7 @@ namespace HardwareInterface.USB
 
         public void OnReadSPI(string s)
         {
-            string str = "";
+            string str = s;
             MonoSingleton<PanoBoardRenderMaterialManager>.Instance.ReSetUV(str);
 
         }

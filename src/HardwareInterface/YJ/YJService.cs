@@ -372,8 +372,7 @@ namespace HardwareInterface.YJ
 
         /// <summary>
         /// isOffline true stops the loop at its next wake-up and cancels the pending keep-alive
-        /// timer. False restarts it. Calling false again while a loop is already running starts a
-        /// second, parallel loop.
+        /// timer. False restarts it, stopping a loop that is still running.
         /// </summary>
         public override void SetSeriviceWorkingStatus(bool isOffline)
         {
@@ -388,6 +387,7 @@ namespace HardwareInterface.YJ
             {
                 _KeepAliveNoRsp = false;
                 _CheckingKeepAlive = true;
+                StopAllCoroutines();
                 StartCoroutine(SendKeepaliveCmd());
             }
         }
