@@ -71,8 +71,7 @@ public class MeshItemBase : MonoBehaviour
     /// </summary>
     public void SetMaterialByType(PanoBoardRenderMaterialManager.EPANOTEXTUREMODE texMode, params Texture[] texArr)
     {
-        Material mat = null;
-        mat = GetOrCreateMaterial(texMode);
+        Material mat = GetOrCreateMaterial(texMode);
         if (mat != null)
         {
             _CurMaterial = mat;
@@ -145,8 +144,7 @@ public class MeshItemBase : MonoBehaviour
             if (type == shadertype)
             {
                 var m = MonoSingleton<HardwareInterface.HardwareInterfaceManager>.Instance.GetRemoteDeviceService()._OverrideMaterials[i];
-                mat = new Material(m);
-                return mat;
+                return new Material(m);
             }
         }
         {

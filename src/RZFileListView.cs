@@ -53,10 +53,8 @@ public class RZFileListView : CoreFramework.UIView
 
     public void FillFileView()
     {
-        HashMap<string, List<RawFile>> tmp = null;
         // Local files are grouped by the day they were created.
-        tmp = MonoSingleton<HardwareInterfaceManager>.Instance.GetLocalDeviceService().GetFilesDicByCreateDay(RawFile.LocationFlags.Local, RawFile.FileType.TYPE_FILE);
-        mFileListView.FillFileView(tmp);
+        mFileListView.FillFileView(MonoSingleton<HardwareInterfaceManager>.Instance.GetLocalDeviceService().GetFilesDicByCreateDay(RawFile.LocationFlags.Local, RawFile.FileType.TYPE_FILE));
     }
 
     public void DeleteUpdateView(RawFile file)

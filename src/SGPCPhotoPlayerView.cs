@@ -42,13 +42,12 @@ public class SGPCPhotoPlayerView : PIPhotoPlayerView
 
     public void ZMOpenSelectDirectoryDialog()
     {
-        string path_str = null;
         string filter = "选择媒体库位置";
         byte[] filter_bytes = System.Text.Encoding.UTF8.GetBytes(filter);
         // The dialog returns a native UTF-16 string; cancelling gives null or empty and stops
         // here.
         IntPtr path_ptr = PiMessage.OpenSelectDirectoryDialog(filter_bytes);
-        path_str = Marshal.PtrToStringUni(path_ptr);
+        string path_str = Marshal.PtrToStringUni(path_ptr);
         if (path_str.IsNullOrEmpty())
         {
             Debug.LogError("dir null");

@@ -101,8 +101,6 @@ public class SGPCPlayerView : PIPlayerView
 
 
 
-        VRView.ENUM_SHOWMESH_MODE CurMode = CoreFramework.UIViewSingleton<VRView>.Instance._CurrentMeshMode;
-
         mAutoShareView.SetActive(false);
         mGravityToggle.gameObject.SetActive(false);
 
@@ -141,7 +139,6 @@ public class SGPCPlayerView : PIPlayerView
 
     private void OnPlayFile(C2C_Play_File msg)
     {
-        VRView.ENUM_SHOWMESH_MODE CurMode = CoreFramework.UIViewSingleton<VRView>.Instance._CurrentMeshMode;
         HardwareInterface.RawFile file = msg._Files[msg._StartIndex];
         if (file != null)
         {
@@ -403,8 +400,7 @@ public class SGPCPlayerView : PIPlayerView
             avproDc._mediaPlayer.m_Volume = _Slider.value;
             avproDc._mediaPlayer.Control.SetVolume(avproDc._mediaPlayer.m_Volume);
         }
-        float _seliderValue = _Slider.value;
-        PlayerPrefs.SetFloat("sliderValue", _seliderValue);
+        PlayerPrefs.SetFloat("sliderValue", _Slider.value);
         PlayerPrefs.Save();
     }
 

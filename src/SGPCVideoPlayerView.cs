@@ -50,12 +50,11 @@ public class SGPCVideoPlayerView : PIVideoPlayerView
 
     public void ZMOpenSelectDirectoryDialog()
     {
-        string path_str = null;
         string filter = "选择媒体库位置";
         byte[] filter_bytes = System.Text.Encoding.UTF8.GetBytes(filter);
         IntPtr path_ptr = PiMessage.OpenSelectDirectoryDialog(filter_bytes);
         // Cancelling the dialog gives null or empty, and nothing is copied.
-        path_str = Marshal.PtrToStringUni(path_ptr);
+        string path_str = Marshal.PtrToStringUni(path_ptr);
         if (path_str.IsNullOrEmpty())
         {
             Debug.LogError("dir null");

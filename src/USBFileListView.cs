@@ -62,11 +62,9 @@ public class USBFileListView : UIView
 
 	public void FillFileView()
 	{
-		HashMap<string, List<RawFile>>   files = null ;
 		// Local videos grouped by creation day, as the underlying list view needs for its
 		// sections.
-		files = MonoSingleton<HardwareInterfaceManager>.Instance.GetLocalDeviceService().GetFilesDicByCreateDay(RawFile.LocationFlags.Local, RawFile.FileType.TYPE_VIDEO);
-		mFileListView.FillFileView(files);
+		mFileListView.FillFileView(MonoSingleton<HardwareInterfaceManager>.Instance.GetLocalDeviceService().GetFilesDicByCreateDay(RawFile.LocationFlags.Local, RawFile.FileType.TYPE_VIDEO));
 	}
 
 	public void DeleteUpdateView(RawFile file)

@@ -136,7 +136,6 @@ public class USBWebCamera : MonoSingleton<USBWebCamera>
                     tex.wrapMode = TextureWrapMode.Clamp;
                     ATrace.Log("--------------------------CaptureRaw:" + tex.width + ":" + tex.height);
 
-                    byte[] bytes = null;
                     // Texture2D.GetPixels needs the source texture to be readable.
                     if (texture as Texture2D)
                     {
@@ -159,7 +158,7 @@ public class USBWebCamera : MonoSingleton<USBWebCamera>
                     }
                     if (tex)
                     {
-                        bytes = tex.EncodeToJPG(100);
+                        byte[] bytes = tex.EncodeToJPG(100);
                         string destFile = FileNameSave + "_" + i + ".jpg";
                         // The main/media folder must already exist, or WriteAllBytes throws.
                         string savePath = Application.persistentDataPath + "/main/media/" + destFile;

@@ -99,7 +99,7 @@ public class YJServiceManager : ServiceManagerBase
         }
         catch (Exception ex)
         {
-            Debug.LogError(ex.Message.ToString());
+            Debug.LogError(ex.Message);
         }
 
         if (bytesRead > 0)
@@ -165,7 +165,7 @@ public class YJServiceManager : ServiceManagerBase
         }
         catch (Exception ex)
         {
-            Debug.LogError(ex.Message.ToString());
+            Debug.LogError(ex.Message);
             return;
         }
         if (socket != clientSocket)
@@ -231,7 +231,7 @@ public class YJServiceManager : ServiceManagerBase
             }
             catch (Exception ex)
             {
-                Debug.LogError(ex.Message.ToString());
+                Debug.LogError(ex.Message);
                 return;
             }
             StartSend(bytes);
@@ -295,8 +295,7 @@ public class YJServiceManager : ServiceManagerBase
             if (SendCmdQueue.Count > 0)
             {
                 MonoSingleton<TimerManager>.Instance.CancelTimer<YJServiceManager>();
-                var trueData = SendCmdQueue.Dequeue();
-                SocketSend(trueData);
+                SocketSend(SendCmdQueue.Dequeue());
             }
         }
     }

@@ -264,8 +264,7 @@ namespace HardwareInterface.RZ
         /// <param name="s"></param>
         public void OnReadSPI(string s)
         {
-            string fuckIns = s;
-            MonoSingleton<PanoBoardRenderMaterialManager>.Instance.ReSetUV(fuckIns);
+            MonoSingleton<PanoBoardRenderMaterialManager>.Instance.ReSetUV(s);
         }
 
         /// <summary>

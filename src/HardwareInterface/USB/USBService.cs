@@ -287,8 +287,7 @@ namespace HardwareInterface.USB
 
         public void OnReadSPI(string s)
         {
-            string str = s;
-            MonoSingleton<PanoBoardRenderMaterialManager>.Instance.ReSetUV(str);
+            MonoSingleton<PanoBoardRenderMaterialManager>.Instance.ReSetUV(s);
 
         }
 
