@@ -82,7 +82,7 @@ public class YJServiceManager : ServiceManagerBase
         var client = server.EndAccept(ar);
         var state = new StateObject();
         state.workSocket = client;
-        client.BeginReceive(state.buffer, 0, StateObject.BufferSize, 0, new AsyncCallback(ReadCallBack), state);
+        client.BeginReceive(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, new AsyncCallback(ReadCallBack), state);
         // Accept is re-armed after each client, so the camera can reconnect for every report.
         server.BeginAccept(new AsyncCallback(OnConnectRequest), server);
     }
@@ -112,7 +112,7 @@ public class YJServiceManager : ServiceManagerBase
             if (bytesRead < StateObject.BufferSize)
             {
                 isServerDateIn = true;
-                socket.BeginSend(Encoding.ASCII.GetBytes("kendie"), 0, "kendie".Length, 0, ar =>
+                socket.BeginSend(Encoding.ASCII.GetBytes("kendie"), 0, "kendie".Length, SocketFlags.None, ar =>
                {
                    socket.EndSend(ar);
                }, null);
@@ -120,7 +120,7 @@ public class YJServiceManager : ServiceManagerBase
                 NotifyReceiveReprot(Encoding.ASCII.GetBytes(state.sb.ToString()));
                 state.sb.Length = 0;
             }
-            socket.BeginReceive(state.buffer, 0, StateObject.BufferSize, 0, new AsyncCallback(ReadCallBack), state);
+            socket.BeginReceive(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, new AsyncCallback(ReadCallBack), state);
         }
         else
         {

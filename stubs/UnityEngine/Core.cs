@@ -229,6 +229,11 @@ namespace UnityEngine
         public static int sleepTimeout { get; set; }
     }
 
+    public sealed class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+    }
+
     public enum ScreenOrientation
     {
         Portrait = 1,

@@ -50,8 +50,8 @@ namespace HardwareInterface.RZ
         public override void Init()
         {
 
-			// A value of -1 stops the screen from dimming or sleeping while the app is running.
-			Screen.sleepTimeout = -1;
+			// NeverSleep stops the screen from dimming or sleeping while the app is running.
+			Screen.sleepTimeout = SleepTimeout.NeverSleep;
             
             
             

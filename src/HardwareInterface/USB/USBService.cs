@@ -49,7 +49,7 @@ namespace HardwareInterface.USB
             MonoSingleton<PIConfirmMessageViewManager>.Instance._Prefab = _OverrideMessageViewPrefab;
 
             //do not allow sleep
-            Screen.sleepTimeout = -1 ;
+            Screen.sleepTimeout = SleepTimeout.NeverSleep ;
 
         }
 
