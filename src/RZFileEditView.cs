@@ -2,8 +2,6 @@ using System;
 using CoreFramework;
 using UnityEngine.UI;
 
-using CoreFramework;
-
 /*
  * ReZolution File System Edit View Controller
  * */
